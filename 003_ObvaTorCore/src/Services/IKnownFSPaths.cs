@@ -1,0 +1,10 @@
+/*
+ * Gives the file system directory where indexes are kept.
+ */
+namespace ObvaTor.Core.Services
+{
+    public interface IKnownFSPaths
+    {
+        string GetIdexesDirectory() ; 
+    }
+}
