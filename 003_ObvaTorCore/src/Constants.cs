@@ -14,7 +14,7 @@ namespace ObvaTor.Core
     /// <remarks>
     /// <value>Returns the version of Lucene.</value>
     /// </remarks>    
-    public static readonly global::Lucene.Net.Util.Version LUCENE_VERSION = global::Lucene.Net.Util.Version.LUCENE_29;
+    public static readonly global::Lucene.Net.Util.LuceneVersion LUCENE_VERSION = global::Lucene.Net.Util.LuceneVersion.LUCENE_48;
 
     /// <summary>
     /// Id of taxonomy service application.

@@ -1,13 +1,15 @@
 using System.IO;
 using Lucene.Net.Analysis;
+using Lucene.Net.Analysis.Standard;
 
 namespace ObvaTor.Core.Lucene
 {
     internal class DataFacetAnalyzer : Analyzer
     {
-        public override TokenStream TokenStream(string fieldName, TextReader reader)
+        protected override TokenStreamComponents CreateComponents(string fieldName, TextReader reader)
         {
-            return LuceneFactory.CreateTokenizer(reader);
+            Tokenizer tokenizer = new StandardTokenizer(Constants.LUCENE_VERSION, reader);
+            return new TokenStreamComponents(tokenizer, LuceneFactory.CreateFilters(tokenizer));
         }
     }
 }

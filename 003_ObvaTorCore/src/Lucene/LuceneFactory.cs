@@ -1,5 +1,7 @@
 using global::Lucene.Net.Analysis;
-using global::Lucene.Net.QueryParsers;
+using global::Lucene.Net.Analysis.Core;
+using global::Lucene.Net.Analysis.En;
+using global::Lucene.Net.QueryParsers.Classic;
 
 namespace ObvaTor.Core.Lucene
 {
@@ -49,7 +51,15 @@ namespace ObvaTor.Core.Lucene
     {
       global::Lucene.Net.Analysis.Standard.StandardTokenizer tokenizer =
               new global::Lucene.Net.Analysis.Standard.StandardTokenizer(Constants.LUCENE_VERSION, reader);
-      global::Lucene.Net.Analysis.TokenStream stream = new LowerCaseFilter(tokenizer);
+      return CreateFilters(tokenizer);
+    }
+
+    /// <summary>
+    /// Lower-cases and stems the tokens of a tokenizer
+    /// </summary>
+    internal static TokenStream CreateFilters(TokenStream tokenizer)
+    {
+      global::Lucene.Net.Analysis.TokenStream stream = new LowerCaseFilter(Constants.LUCENE_VERSION, tokenizer);
       stream = new PorterStemFilter(stream);
       return stream;
     }

@@ -1,4 +1,3 @@
-using System.Collections;
 using System.Collections.Generic;
 using Lucene.Net.Analysis;
 using Lucene.Net.Search;
@@ -30,15 +29,8 @@ namespace ObvaTor.Core.Profiling
         public override ICollection<TId> Search(TokenStream tokenStream)
         {
             // Switch to a reanable stream, circumvents a design flaw in Lucene
-            var buf = new ArrayList();
-            Token token = null;
-
-            while ((token = tokenStream.Next()) != null)
-            {
-                buf.Add(token);
-            }
-
-            var sinkTokenizer = new SinkTokenizer(buf);
+            tokenStream.Reset();
+            var sinkTokenizer = new CachingTokenFilter(tokenStream);
 
             var res = new HashSet<TId>();
             res.UnionWith(fastSearcher.Search(sinkTokenizer));

@@ -32,14 +32,14 @@ namespace ObvaTor.Core.Profiling
             Document doc = new Document();
             // The field takes an already tokenized stream, so the analyzer given to the writer
             // does not analyze this text again.
-            doc.Add(new Field("body", tokenStream));
+            doc.Add(new TextField("body", tokenStream));
 
             RAMDirectory ramDir = new RAMDirectory();
-            IndexWriter writer = new IndexWriter(ramDir, analyzer, IndexWriter.MaxFieldLength.UNLIMITED);
+            IndexWriter writer = new IndexWriter(ramDir, new IndexWriterConfig(Constants.LUCENE_VERSION, analyzer));
             writer.AddDocument(doc);
-            writer.Close();
+            writer.Dispose();
             
-            var searcher = new IndexSearcher(ramDir, true); 
+            var searcher = new IndexSearcher(DirectoryReader.Open(ramDir)); 
 
             DateTime start = DateTime.Now;
             
@@ -50,7 +50,7 @@ namespace ObvaTor.Core.Profiling
                 // A query that throws is logged and rethrown, which ends the whole search. Asking
                 // for one hit is enough, since only the hit count matters.
                 CodeGuard.LogExceptions(() => topDocs = searcher.Search(entry.Key, 1));
-                int tot = topDocs == null ? 0 : topDocs.totalHits;
+                int tot = topDocs == null ? 0 : topDocs.TotalHits;
                 if (tot < 1) continue;
 
                 result.Add(entry.Value);

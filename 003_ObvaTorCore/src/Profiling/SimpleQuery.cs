@@ -35,25 +35,25 @@ namespace ObvaTor.Core.Profiling
                 List<string[]> mustNOT = new List<string[]>();
                 List<string[]> mustBe = new List<string[]>();
                 List<string[]> shouldBe = new List<string[]>();
-                foreach (BooleanClause clause in boolQuery.Clauses())
+                foreach (BooleanClause clause in boolQuery.Clauses)
                 {
-                    phrase = TryCreateAtomicQueryPhrase(clause.GetQuery());
+                    phrase = TryCreateAtomicQueryPhrase(clause.Query);
                     if (phrase == null)
                     {
-                        Trace.Warning("!!! Complex query occured: " + clause.GetQuery());
+                        Trace.Warning("!!! Complex query occured: " + clause.Query);
                         return null;
                     }
 
-                    BooleanClause.Occur occur = clause.GetOccur();
-                    if (occur == BooleanClause.Occur.MUST)
+                    Occur occur = clause.Occur;
+                    if (occur == Occur.MUST)
                     {
                         mustBe.Add(phrase);
                     }
-                    else if (occur == BooleanClause.Occur.SHOULD)
+                    else if (occur == Occur.SHOULD)
                     {
                         shouldBe.Add(phrase);
                     }
-                    else if (occur == BooleanClause.Occur.MUST_NOT)
+                    else if (occur == Occur.MUST_NOT)
                     {
                         mustNOT.Add(phrase);
                     }
@@ -70,7 +70,7 @@ namespace ObvaTor.Core.Profiling
             TermQuery termQuery = query as TermQuery;
             if (termQuery != null)
             {
-                string[] termStrings = { termQuery.GetTerm().Text() };
+                string[] termStrings = { termQuery.Term.Text };
                 return termStrings;
             }
 
@@ -85,7 +85,7 @@ namespace ObvaTor.Core.Profiling
 
                 for (int i = 0; i < terms.Length; i++)
                 {
-                    texts[i] = terms[i].Text();
+                    texts[i] = terms[i].Text;
                 }
 
                 return texts;
@@ -97,7 +97,7 @@ namespace ObvaTor.Core.Profiling
 
         private static bool CheckPhraseQuery(PhraseQuery query)
         {
-            if (query.GetSlop() > 0)
+            if (query.Slop > 0)
             {
                 return false;
             }

@@ -14,12 +14,13 @@ using ObvaTor.Filter;
 using Lucene.Net.Analysis;
 using Lucene.Net.Documents;
 using Lucene.Net.Index;
-using Lucene.Net.QueryParsers;
+using Lucene.Net.QueryParsers.Classic;
 using Lucene.Net.Search;
 using Lucene.Net.Store;
 using ObvaTor.Core.Properties;
 using ObvaTor.Core.Licencing;
 using ProfilingMessages = ObvaTor.Core.Services.TaxonomyProfiler;
+using TaxonomyManager = ObvaTor.Core.Services.TaxonomyManager;
 
 namespace ObvaTor.Core.Profiling
 {
@@ -371,15 +372,15 @@ namespace ObvaTor.Core.Profiling
 
         private void AddDocumentToIndex(Document doc)
         {
-            Field docUid = doc.GetField(PrimaryKey);
+            IIndexableField docUid = doc.GetField(PrimaryKey);
             if (null != docUid)
             {
-                Term info = new Term(PrimaryKey, docUid.StringValue());
+                Term info = new Term(PrimaryKey, docUid.GetStringValue());
                 indexWriter.UpdateDocument(info, doc);
             }
             else if (null != (docUid = doc.GetField("url")))
             {
-                Term info = new Term("url", docUid.StringValue());
+                Term info = new Term("url", docUid.GetStringValue());
                 indexWriter.UpdateDocument(info, doc);
             }
             else
@@ -390,7 +391,7 @@ namespace ObvaTor.Core.Profiling
             docCount++;
             if ((docCount % maxCacheDocs) == 0)
             {
-                indexWriter.Optimize(maxOptimizeSegments, true);
+                indexWriter.ForceMerge(maxOptimizeSegments, true);
             }
             indexWriter.Commit();
         }
@@ -412,13 +413,15 @@ namespace ObvaTor.Core.Profiling
                 fsDirectory = FSDirectory.Open(fsDirectoryInfo);
             }
 
-            indexWriter = new IndexWriter(fsDirectory, analyzer, IndexWriter.MaxFieldLength.UNLIMITED);
-            indexWriter.SetUseCompoundFile(true);
-            indexWriter.SetMaxBufferedDocs(luceneMaxBufferedDocs);
-            indexWriter.SetMergeFactor(luceneMaxBufferedDocs);
+            indexWriter = new IndexWriter(fsDirectory, new IndexWriterConfig(Constants.LUCENE_VERSION, analyzer)
+            {
+                UseCompoundFile = true,
+                MaxBufferedDocs = luceneMaxBufferedDocs,
+                MergePolicy = new LogByteSizeMergePolicy { MergeFactor = luceneMaxBufferedDocs }
+            });
 
             Trace.Message("Optimizing index");
-            indexWriter.Optimize();
+            indexWriter.ForceMerge(1);
             Trace.Message("Done optimizing index");
         }
 
@@ -540,9 +543,9 @@ namespace ObvaTor.Core.Profiling
         {
             BooleanQuery bq = new BooleanQuery(true);
             Term t = new Term("sharepoint_list_uid", listId.ToString());
-            bq.Add(new TermQuery(t), BooleanClause.Occur.MUST);
+            bq.Add(new TermQuery(t), Occur.MUST);
             Term t1 = new Term("sharepoint_item_id", documentId.ToString());
-            bq.Add(new TermQuery(t1), BooleanClause.Occur.MUST);
+            bq.Add(new TermQuery(t1), Occur.MUST);
             indexWriter.DeleteDocuments(bq);
             indexWriter.Commit();
         }

@@ -52,12 +52,14 @@ namespace ObvaTor.Core.Profiling
         {
             // load all the terms into array so that it can used in detected phrases
             var tokenTerms = new List<string>();
-            var reusableToken = new global::Lucene.Net.Analysis.Token();
-            global::Lucene.Net.Analysis.Token nextToken = null;
-            while ((nextToken = tokenStream.Next(reusableToken)) != null)
+            var termAttribute = tokenStream.AddAttribute<global::Lucene.Net.Analysis.TokenAttributes.ICharTermAttribute>();
+            tokenStream.Reset();
+            while (tokenStream.IncrementToken())
             {
-                tokenTerms.Add(nextToken.Term());
+                tokenTerms.Add(termAttribute.ToString());
             }
+            tokenStream.End();
+            tokenStream.Dispose();
 
             // iterate through all the terms and collect a list of partially matched rules
             var partiallyMatchedRules = new Dictionary<uint, ulong[]>(50);

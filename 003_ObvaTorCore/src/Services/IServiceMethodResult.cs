@@ -1,7 +1,6 @@
 /*
  * Common shape of service replies: whether the call worked and, if not, why.
  */
-using ObvaTor.Core.Presets;
 using System.Xml.Serialization;
 namespace ObvaTor.Core.Services
 {

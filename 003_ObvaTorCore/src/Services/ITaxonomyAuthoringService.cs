@@ -4,7 +4,6 @@
  * taxonomy it acts on. The Ex variant adds a change event for code in the same process.
  */
 using System;
-using ObvaTor.Core.Presets;
 using System.ServiceModel;
 using ObvaTor.Core.Model;
 using System.ServiceModel.Web;

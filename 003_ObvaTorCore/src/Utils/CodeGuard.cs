@@ -22,7 +22,7 @@ namespace ObvaTor.Core.Utils
             }
         }
 
-        public static void WithReadLock(ReaderWriterLockSlim lck, Action code) {
+        public static void WithReadLock(this ReaderWriterLockSlim lck, Action code) {
             try {
                 lck.EnterReadLock();
                 code();
@@ -31,7 +31,7 @@ namespace ObvaTor.Core.Utils
             }
         }
 
-        public static void WithWriteLock(ReaderWriterLockSlim lck, Action code) {
+        public static void WithWriteLock(this ReaderWriterLockSlim lck, Action code) {
             try {
                 lck.EnterWriteLock();
                 code();

@@ -127,7 +127,7 @@ namespace ObvaTor.Core.Utils
         }
 
 
-        private static Taxonomy LoadArtx(Stream stream)
+        internal static Taxonomy LoadArtx(Stream stream)
         {
             return (Taxonomy)Serializer.Deserialize(stream);
         }

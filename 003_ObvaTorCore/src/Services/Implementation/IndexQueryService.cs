@@ -92,8 +92,8 @@ namespace ObvaTor.Core.Services.Implementation
                 return ret;
             }
 
-            var reader = global::Lucene.Net.Index.IndexReader.Open(indexDir, true);
-            var document = reader.Document(scoreDoc.doc);
+            var reader = DirectoryReader.Open(indexDir);
+            var document = reader.Document(scoreDoc.Doc);
             if (document == null)
             {
                 return ret;
@@ -109,17 +109,17 @@ namespace ObvaTor.Core.Services.Implementation
             // add custom properties
 
             var properties = new List<KeyValuePair<string, string>>(); 
-            foreach (Field f in document.GetFields())
+            foreach (IIndexableField f in document.Fields)
             {
-                if (f.Name() == "body" ||
-                    f.Name() == "taxonomy_node_id" ||
-                    f.Name() == "uid" ||
-                    f.Name() == "url" ||
-                    f.Name() == "title")
+                if (f.Name == "body" ||
+                    f.Name == "taxonomy_node_id" ||
+                    f.Name == "uid" ||
+                    f.Name == "url" ||
+                    f.Name == "title")
                 {
                     continue;
                 }
-                properties.Add(new KeyValuePair<string, string>(f.Name(), f.StringValue()));
+                properties.Add(new KeyValuePair<string, string>(f.Name, f.GetStringValue()));
             }
             ret.Properties = new List<KeyValuePair<string, string>>(properties.OrderBy(x => x.Key));
 
@@ -197,18 +197,18 @@ namespace ObvaTor.Core.Services.Implementation
                 return new List<TaxHit>(0);
             }
             
-            var reader = global::Lucene.Net.Index.IndexReader.Open(indexDir, true);
+            var reader = DirectoryReader.Open(indexDir);
             var searcher = new IndexSearcher(reader);
 
             var parser = LuceneFactory.GetQueryParser();
             var q = parser.Parse(query);
             var hits = searcher.Search(q, 1000);
 
-            List<TaxHit> result = new List<TaxHit>(hits.scoreDocs.Length);
+            List<TaxHit> result = new List<TaxHit>(hits.ScoreDocs.Length);
             int rank = 1;
-            foreach (ScoreDoc hit in hits.scoreDocs)
+            foreach (ScoreDoc hit in hits.ScoreDocs)
             {
-                Document doc = reader.Document(hit.doc);
+                Document doc = reader.Document(hit.Doc);
                 result.Add(new TaxHit { DocId = GetValue(doc, "uid"),
                                         Url = GetValue(doc, "url"), 
                                         Title = GetValue(doc, "title"),
@@ -221,26 +221,26 @@ namespace ObvaTor.Core.Services.Implementation
         {
             // perform search
             Directory dir = OpenIndexDirectory();
-            IndexSearcher searcher = new IndexSearcher(dir, true);
+            IndexSearcher searcher = new IndexSearcher(DirectoryReader.Open(dir));
             TermQuery q = new TermQuery(new Term(field, value));
             TopDocs hits = searcher.Search(q, 1);
 
-            if (hits.scoreDocs.Length < 1)
+            if (hits.ScoreDocs.Length < 1)
             {
                 return null;
             }
 
-            return hits.scoreDocs[0];
+            return hits.ScoreDocs[0];
         }
 
         private static string GetValue(Document document, string fieldName)
         {
-            Field field = document.GetField(fieldName);
+            IIndexableField field = document.GetField(fieldName);
             if (field == null)
             {
                 return null;
             }
-            return field.StringValue();
+            return field.GetStringValue();
         }
 
         private static List<TaxHit> SortTaxHits(List<TaxHit> taxHits, 
@@ -270,8 +270,8 @@ namespace ObvaTor.Core.Services.Implementation
 
         private static IEnumerable<Guid> GetDocumentCathegories(Document doc)
         {
-            Fieldable[] cathegories = doc.GetFieldables("taxonomy_node_id");
-            return cathegories == null ? null : new List<Guid>(cathegories.Select(f => new Guid(f.StringValue())));
+            IIndexableField[] cathegories = doc.GetFields("taxonomy_node_id");
+            return cathegories == null ? null : new List<Guid>(cathegories.Select(f => new Guid(f.GetStringValue())));
         }
 
         private Directory OpenIndexDirectory()
@@ -299,9 +299,9 @@ namespace ObvaTor.Core.Services.Implementation
             var queryParser = LuceneFactory.GetQueryParser();
             var q = queryParser.Parse(query);
 
-            var luceneQueryScorer = new global::Lucene.Net.Highlight.QueryScorer(q);
-            var highlighter = new global::Lucene.Net.Highlight.Highlighter(luceneQueryScorer);
-            highlighter.SetTextFragmenter(new global::Lucene.Net.Highlight.NullFragmenter());
+            var luceneQueryScorer = new global::Lucene.Net.Search.Highlight.QueryScorer(q);
+            var highlighter = new global::Lucene.Net.Search.Highlight.Highlighter(luceneQueryScorer);
+            highlighter.TextFragmenter = new global::Lucene.Net.Search.Highlight.NullFragmenter();
 
             return highlighter.GetBestFragment(analyzer, "body", text);
         }

@@ -3,7 +3,6 @@
  * started for it.
  */
 using System;
-using ObvaTor.Core.Presets;
 using System.Xml.Serialization;
 namespace ObvaTor.Core.Services.TaxonomyManager
 {

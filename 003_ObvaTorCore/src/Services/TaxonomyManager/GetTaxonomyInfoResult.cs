@@ -2,7 +2,6 @@
  * Carries the reply to a request for a taxonomy's information: a success flag, the TaxonomyInfo
  * and an error message.
  */
-using ObvaTor.Core.Presets;
 using System.Xml.Serialization;
 namespace ObvaTor.Core.Services.TaxonomyManager
 {
