@@ -11,9 +11,13 @@ using DRAVIREL.DocumentAnnotator.Thrift;
 using ObvaTor.Core.Composition;
 using ObvaTor.Core.Model;
 using ObvaTor.Core.Services;
+using ObvaTor.Core.Services.Implementation;
 using ObvaTor.Core.Services.TaxonomyManager;
+using Microsoft.Extensions.Logging.Abstractions;
+using Thrift;
+using Thrift.Protocol;
 using Thrift.Server;
-using Thrift.Transport;
+using Thrift.Transport.Server;
 using ServiceLocator = ObvaTor.Core.Composition.ServiceLocator;
 
 namespace DRAVIREL.DocumentAnnotator
@@ -55,6 +59,7 @@ namespace DRAVIREL.DocumentAnnotator
             Trace.TraceInformation("Entered DocumentAnnotatorService.OnStart");
             Utils.LogExceptions(() =>
             {
+                IndexManager.InitDefaultIndex();
                 profiler = new Profiler();
                 authoringService = ServiceLocator.GetTaxonomyAuthoringService();
                 queryService = ServiceLocator.GetIndexQueryService();
@@ -68,13 +73,14 @@ namespace DRAVIREL.DocumentAnnotator
                 
                 // Create and start a thread for the Thrift server
                 var impl = new ProfilerImplementation(this);
-                var processor = new Thrift.Annotator.Processor(impl);
+                var processor = new Thrift.Annotator.AsyncProcessor(impl);
                 var settings = Settings.Default;
                 var port = settings.ThriftPort;
                 if (port > 0)
                 {
-                    var serverSocket = new TServerSocket(settings.ThriftPort, 10 * 1000);
-                    thriftServer = new TSimpleServer(processor, serverSocket);
+                    var serverSocket = new TServerSocketTransport(settings.ThriftPort, new TConfiguration(), 10 * 1000);
+                    var protocolFactory = new TBinaryProtocol.Factory();
+                    thriftServer = new TSimpleAsyncServer(processor, serverSocket, protocolFactory, protocolFactory, NullLoggerFactory.Instance);
                     var args2 = new ThriftThreadParams { Server = thriftServer};
                     thriftThread = new Thread(ThriftServerThreadProc);
                     thriftThread.Start(args2);
@@ -117,7 +123,7 @@ namespace DRAVIREL.DocumentAnnotator
         {
             Trace.TraceInformation("Entered ThriftServerThreadProc");
             var args = (ThriftThreadParams) paramObj;
-            args.Server.Serve();
+            args.Server.ServeAsync(CancellationToken.None).Wait();
             Trace.TraceInformation("Exiting ThriftServerThreadProc");
         }
 

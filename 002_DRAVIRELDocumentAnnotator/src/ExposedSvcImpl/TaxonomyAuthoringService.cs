@@ -40,7 +40,7 @@ namespace DRAVIREL.DocumentAnnotator.ExposedSvcImpl
             if (result.ChangedNode != null && taxonomyChangeHandler != null)
             {
                 taxonomyChangeHandler(this,
-                    new TaxonomyChangeEventArgs(taxonomyName, result.ChangedNode, TermChangeType.Create));
+                    new TaxonomyChangeEventArgs(taxonomyName, result.ChangedNode, TermChangeType.Added));
             }
             return result;
         }
@@ -66,7 +66,7 @@ namespace DRAVIREL.DocumentAnnotator.ExposedSvcImpl
                 {
                     System.Diagnostics.Trace.TraceInformation("Firing TaxonomyChangeHandler event");
                     taxonomyChangeHandler(this,
-                       new TaxonomyChangeEventArgs(taxonomyName, node, TermChangeType.Update));
+                       new TaxonomyChangeEventArgs(taxonomyName, node, TermChangeType.Edited));
                 }
                 return result;
             }
@@ -82,7 +82,7 @@ namespace DRAVIREL.DocumentAnnotator.ExposedSvcImpl
             if (result.ChangedNode != null && taxonomyChangeHandler != null)
             {
                 taxonomyChangeHandler(this,
-                    new TaxonomyChangeEventArgs(taxonomyName, result.ChangedNode, TermChangeType.Create));
+                    new TaxonomyChangeEventArgs(taxonomyName, result.ChangedNode, TermChangeType.Added));
             }
             return result;
         }
@@ -102,11 +102,11 @@ namespace DRAVIREL.DocumentAnnotator.ExposedSvcImpl
             switch (type)
             {
                 case "inside":
-                    return MoveNodeType.Insert;
+                    return MoveNodeType.Inside;
                 case "before":
-                    return MoveNodeType.MoveBefore;
+                    return MoveNodeType.Before;
                 case "after":
-                    return MoveNodeType.MoveAfter;
+                    return MoveNodeType.After;
                 default:
                     throw new Exception("Unknown move node type");
             }
@@ -121,7 +121,7 @@ namespace DRAVIREL.DocumentAnnotator.ExposedSvcImpl
             if (result.Success && taxonomyChangeHandler != null)
             {
                 taxonomyChangeHandler(this,
-                    new TaxonomyChangeEventArgs(taxonomyName, nodeId, TermChangeType.Delete));
+                    new TaxonomyChangeEventArgs(taxonomyName, nodeId, TermChangeType.Deleted));
             }
             return result;
         }

@@ -8,6 +8,7 @@ using ObvaTor.Core.Model;
 using ObvaTor.Core.Services;
 using ObvaTor.Core.Services.TaxonomyManager;
 using ObvaTor.Core.Utils;
+using Trace = System.Diagnostics.Trace;
 
 namespace DRAVIREL.DocumentAnnotator.ExposedSvcImpl
 {
@@ -57,7 +58,7 @@ namespace DRAVIREL.DocumentAnnotator.ExposedSvcImpl
             {
                 Success = true,
                 ProgressPercentage = 100,
-                State = QueryJobProgressResult.ImportJobState.Ok,
+                State = QueryJobProgressResult.ImportJobState.Completed,
             };
         }
 
@@ -98,7 +99,7 @@ namespace DRAVIREL.DocumentAnnotator.ExposedSvcImpl
             });
             if (TermSetChangeHandler != null)
             {
-                TermSetChangeHandler(this, new TaxonomySetChangedEventArgs(newName, oldName, TaxonomySetChangeType.Rename));
+                TermSetChangeHandler(this, new TaxonomySetChangedEventArgs(newName, oldName, TaxonomySetChangeType.TaxonomyRenamed));
             }
             return new EditNodeResult
             {
@@ -125,7 +126,7 @@ namespace DRAVIREL.DocumentAnnotator.ExposedSvcImpl
                 File.Delete(fname);
                 if (TermSetChangeHandler != null)
                 {
-                    TermSetChangeHandler(this, new TaxonomySetChangedEventArgs(name, TaxonomySetChangeType.Delete));
+                    TermSetChangeHandler(this, new TaxonomySetChangedEventArgs(name, TaxonomySetChangeType.TaxonomyDeleted));
                 }
                 res = new BeginDeleteResult
                 {

@@ -2,11 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using DRAVIREL.DocumentAnnotator.Collections;
 
 namespace DRAVIREL.DocumentAnnotator.Thrift
 {
-    class ProfilerImplementation : Annotator.Iface
+    class ProfilerImplementation : Annotator.IAsync
     {
         private readonly IProfiler profiler;
         public ProfilerImplementation(IProfiler profiler)
@@ -16,7 +18,7 @@ namespace DRAVIREL.DocumentAnnotator.Thrift
             this.profiler = profiler;
         }
 
-        public Dictionary<string, List<string>> ProfileText(string document, Dictionary<string, List<string>> addMetaInfo, bool passThrough, bool addBody)
+        public Task<Dictionary<string, List<string>>> ProfileText(string document, Dictionary<string, List<string>> addMetaInfo, bool passThrough, bool addBody, CancellationToken cancellationToken = default)
         {
             var parameter = new MetaDictionary();
             foreach (var pair in addMetaInfo)
@@ -25,10 +27,10 @@ namespace DRAVIREL.DocumentAnnotator.Thrift
             }
             var res = profiler.ProfileText(document, parameter, passThrough, addBody);
             var map = res.ToDictionary(p => p.Key, p => new List<string>(p.Value));
-            return map;
+            return Task.FromResult(map);
         }
 
-        public Dictionary<string, List<string>> ProfileBinary(byte[] body, string contentType, Dictionary<string, List<string>> addMetaInfo)
+        public Task<Dictionary<string, List<string>>> ProfileBinary(byte[] body, string contentType, Dictionary<string, List<string>> addMetaInfo, CancellationToken cancellationToken = default)
         {
             var parameter = new MetaDictionary();
             foreach (var pair in addMetaInfo)
@@ -37,18 +39,18 @@ namespace DRAVIREL.DocumentAnnotator.Thrift
             }
             var res = profiler.ProfileBinary( body, contentType, parameter);
             var map = res.ToDictionary(p => p.Key, p => new List<string>(p.Value));
-            return map;
+            return Task.FromResult(map);
         }
 
-        public Dictionary<string, string> ExtractText(byte[] body, string contentType)
+        public Task<Dictionary<string, string>> ExtractText(byte[] body, string contentType, CancellationToken cancellationToken = default)
         {
-            return profiler.ExtractText(body, contentType);
+            return Task.FromResult<Dictionary<string, string>>(profiler.ExtractText(body, contentType));
         }
 
-        public string BodyFieldName()
+        public Task<string> BodyFieldName(CancellationToken cancellationToken = default)
         {
             Trace.TraceInformation("ProfilerImplementation.BodyFieldName");
-            return profiler.BodyFieldName();
+            return Task.FromResult(profiler.BodyFieldName());
         }
     }
 }

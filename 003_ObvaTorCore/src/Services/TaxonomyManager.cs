@@ -9,7 +9,7 @@ namespace ObvaTor.Core.Services
 	/// The Taxonomy Manager facilitates high-performance management, caching, 
 	/// and accessibility of taxonomy data.
 	/// </summary>
-	[ServiceContract(Namespace = "http://taxonomy.example/")]
+	[ServiceContract(Namespace = "http://garmevio.com/")]
 	public interface ITaxonomyManager
 	{
 		/// <summary>

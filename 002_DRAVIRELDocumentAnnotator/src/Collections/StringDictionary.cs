@@ -1,0 +1,12 @@
+using System;
+using System.Collections.Generic;
+using System.Runtime.Serialization;
+
+namespace DRAVIREL.DocumentAnnotator.Collections
+{
+    [CollectionDataContract(Namespace = "http://annotator.example/")]
+    [Serializable]
+    public class StringDictionary : Dictionary<string, string>
+    {
+    }
+}
