@@ -24,7 +24,7 @@ namespace IxlaTo.DocumentAnnotator {
                 base(binding, remoteAddress) {
         }
         
-        public TaxonomyNode[] GetNodes(System.Guid nodeId, string taxonomyName) {
+        public GetNodesResult GetNodes(System.Guid nodeId, string taxonomyName) {
             return base.Channel.GetNodes(nodeId, taxonomyName);
         }
         

@@ -19,7 +19,7 @@ namespace IxlaTo.DocumentAnnotator {
     [System.ServiceModel.ServiceContractAttribute(Namespace="http://garmevio.com/", ConfigurationName="DocumentAnnotator.ITaxonomyAuthoringService")]
     public interface ITaxonomyAuthoringService {
         [System.ServiceModel.OperationContractAttribute(Action="http://garmevio.com/ITaxonomyAuthoringService/GetNodes", ReplyAction="http://garmevio.com/ITaxonomyAuthoringService/GetNodesResponse")]
-        TaxonomyNode[] GetNodes(System.Guid nodeId, string taxonomyName);
+        GetNodesResult GetNodes(System.Guid nodeId, string taxonomyName);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://garmevio.com/ITaxonomyAuthoringService/AddNode", ReplyAction="http://garmevio.com/ITaxonomyAuthoringService/AddNodeResponse")]
         EditNodeResult AddNode(System.Guid targetId, string nodeName, string taxonomyName);

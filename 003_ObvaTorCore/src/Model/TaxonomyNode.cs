@@ -1,12 +1,14 @@
 using System;
 using System.Collections.Generic;
+using System.Runtime.Serialization;
 using System.Xml.Serialization;
 
 namespace ObvaTor.Core.Model
 {
     /// <summary>
-    /// A node of a taxonomy tree; its rule is a Lucene query.
+    /// A node of a taxonomy tree; its rule is a Lucene query. A taxonomy is the root node of its tree.
     /// </summary>
+    [KnownType(typeof(Taxonomy))]
     public class TaxonomyNode
     {
         private List<TaxonomyNode> nodes = new List<TaxonomyNode>();
