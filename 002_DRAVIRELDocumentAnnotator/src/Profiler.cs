@@ -66,13 +66,26 @@ namespace DRAVIREL.DocumentAnnotator
 
         public Profiler()
         {
-            var taxonomyNames = TaxonomyManager.GetActiveTaxonomyNames().Names;
-            foreach (var taxonomyName in taxonomyNames)
+            BuildMaps();
+            // follow the changes of the taxonomies the way the taxonomy profiler does
+            ServiceLocator.GetTaxonomyManagerEx().TermSetChangeHandler += (sender, e) => BuildMaps();
+            ServiceLocator.GetTaxonomyAuthoringServiceEx().TaxonomyChangeHandler += (sender, e) => BuildMaps();
+        }
+
+        private void BuildMaps()
+        {
+            lock (nodePathMap)
             {
-                var taxonomy = TaxonomyManager.GetTaxonomyByName(taxonomyName);
-                foreach (var node in taxonomy.Nodes)
+                nodeToTaxMap.Clear();
+                nodePathMap.Clear();
+                var taxonomyNames = TaxonomyManager.GetActiveTaxonomyNames().Names;
+                foreach (var taxonomyName in taxonomyNames)
                 {
-                    AddNode("", node, taxonomy);
+                    var taxonomy = TaxonomyManager.GetTaxonomyByName(taxonomyName);
+                    foreach (var node in taxonomy.Nodes)
+                    {
+                        AddNode("", node, taxonomy);
+                    }
                 }
             }
         }
@@ -164,6 +177,7 @@ namespace DRAVIREL.DocumentAnnotator
         private MetaDictionary MetadataDictionaryFromNodeIds(IEnumerable<Guid> nodeIds)
         {
             var nodeNameToConfidence = new MetaDictionary();
+            lock (nodePathMap)
             foreach (var nodeId in nodeIds)
             {
                 var taxonomy = nodeToTaxMap[nodeId];

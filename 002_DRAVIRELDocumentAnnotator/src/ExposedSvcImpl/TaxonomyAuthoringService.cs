@@ -93,6 +93,11 @@ namespace DRAVIREL.DocumentAnnotator.ExposedSvcImpl
         {
             var editor = taxonomyManager.CreateEditor(taxonomyName);
             var result = editor.MoveNode(nodeId, targetId, GetMoveType(moveType));
+            if (result.Success && taxonomyChangeHandler != null)
+            {
+                taxonomyChangeHandler(this,
+                    new TaxonomyChangeEventArgs(taxonomyName, result.ChangedNode, TermChangeType.Edited));
+            }
             return result;
         }
         private static MoveNodeType GetMoveType(string type)

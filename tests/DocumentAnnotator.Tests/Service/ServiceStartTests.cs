@@ -53,6 +53,11 @@ namespace DocumentAnnotator.Tests.Service
                 MetaDictionary soap = ServiceRunner.Soap<IProfiler>("Profiler").ProfileText(Text, new MetaDictionary(), false, false);
                 Assert.Equal(soap.Keys, result.Keys);
                 Assert.Equal(soap["Geo"], result["Geo"]);
+
+                byte[] body = System.Text.Encoding.UTF8.GetBytes("<p>" + Text + "</p>");
+                result = await client.ProfileBinary(body, "text/html", new Dictionary<string, List<string>>());
+                Assert.Equal(new[] { "/Europe/France" }, result["Geo"]);
+                Assert.Equal(ServiceRunner.Soap<IProfiler>("Profiler").ExtractText(body, "text/html"), await client.ExtractText(body, "text/html"));
             }
         }
     }
