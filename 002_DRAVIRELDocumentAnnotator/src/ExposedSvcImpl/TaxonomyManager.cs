@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading;
 using System.IO;
 using System.Diagnostics;
+using ObvaTor.Core.Composition;
 using ObvaTor.Core.Model;
 using ObvaTor.Core.Services;
 using ObvaTor.Core.Services.TaxonomyManager;
@@ -18,6 +19,8 @@ namespace DRAVIREL.DocumentAnnotator.ExposedSvcImpl
         private readonly Dictionary<string, Taxonomy> taxonomies = new Dictionary<string, Taxonomy>();
         private readonly ReaderWriterLockSlim lck = new ReaderWriterLockSlim(LockRecursionPolicy.NoRecursion);
         private readonly Dictionary<Taxonomy, TaxonomyEditor> editors = new Dictionary<Taxonomy, TaxonomyEditor>();
+        private readonly Dictionary<Guid, ImportJob> importJobs = new Dictionary<Guid, ImportJob>();
+        private readonly IConfigManager configManager = ServiceLocator.GetConfigManager();
 
         public TaxonomyManager()
         {
@@ -44,12 +47,74 @@ namespace DRAVIREL.DocumentAnnotator.ExposedSvcImpl
 
         public ImportTaxonomyResponseMessage ImportFile(ImportTaxonomyFileMessage importMessage)
         {
-            throw new NotImplementedException();
+            var job = new ImportJob { Overwrite = importMessage.Overwrite, Merge = importMessage.Merge };
+            try
+            {
+                job.Taxonomy = TaxonomySerializer.Load(importMessage.Data, importMessage.FileName).Taxonomy;
+                job.Taxonomy.Name = CommonUtils.FixTaxonomyName(job.Taxonomy.Name, importMessage.FileName);
+                GetTaxonomyFilePath(job.Taxonomy.Name);
+            }
+            catch (Exception e)
+            {
+                Trace.TraceWarning("Import of {0} refused: {1}", importMessage.FileName, e);
+                return new ImportTaxonomyResponseMessage { Success = false, ErrorMessage = e.Message };
+            }
+            var exists = false;
+            WithReadLock(() => exists = taxonomies.ContainsKey(job.Taxonomy.Name));
+            if (exists && !job.Overwrite && !job.Merge)
+            {
+                return new ImportTaxonomyResponseMessage
+                {
+                    Success = false,
+                    TaxonomyName = job.Taxonomy.Name,
+                    ErrorMessage = "Taxonomy " + job.Taxonomy.Name + " already exists",
+                };
+            }
+            var jobId = Guid.NewGuid();
+            lock (importJobs)
+            {
+                importJobs.Add(jobId, job);
+            }
+            return new ImportTaxonomyResponseMessage
+            {
+                Success = true,
+                TaxonomyName = job.Taxonomy.Name,
+                ImportJobId = jobId,
+            };
         }
 
         public void StartFileImport(Guid importJobId)
         {
-            throw new NotImplementedException();
+            ImportJob job;
+            lock (importJobs)
+            {
+                if (!importJobs.TryGetValue(importJobId, out job))
+                    throw new ArgumentException(string.Format("Import job {0} not found", importJobId));
+                importJobs.Remove(importJobId);
+            }
+            var tx = job.Taxonomy;
+            foreach (var n in CommonUtils.GetAllNodes(tx))
+            {
+                if (n.Id == Guid.Empty)
+                    n.Id = Guid.NewGuid();
+            }
+            WithWriteLock(() =>
+            {
+                var old = GetTaxonomy(tx.Name);
+                if (old != null && !job.Overwrite)
+                {
+                    old.Nodes.AddRange(tx.Nodes);
+                }
+                else
+                {
+                    taxonomies[tx.Name] = tx;
+                }
+                SaveTaxonomy(tx.Name);
+            });
+            if (TermSetChangeHandler != null)
+            {
+                TermSetChangeHandler(this, new TaxonomySetChangedEventArgs(tx.Name, TaxonomySetChangeType.TaxonomyAdded));
+            }
         }
 
         public QueryJobProgressResult QueryJobProgress(Guid jobId)
@@ -96,6 +161,7 @@ namespace DRAVIREL.DocumentAnnotator.ExposedSvcImpl
                 tx.Name = newName;
                 taxonomies.Add(tx.Name, tx);
                 SaveTaxonomy(tx.Name);
+                File.Delete(GetTaxonomyFilePath(oldName));
             });
             if (TermSetChangeHandler != null)
             {
@@ -124,33 +190,62 @@ namespace DRAVIREL.DocumentAnnotator.ExposedSvcImpl
                 var fname = GetTaxonomyFilePath(name);
                 taxonomies.Remove(name);
                 File.Delete(fname);
-                if (TermSetChangeHandler != null)
-                {
-                    TermSetChangeHandler(this, new TaxonomySetChangedEventArgs(name, TaxonomySetChangeType.TaxonomyDeleted));
-                }
                 res = new BeginDeleteResult
                 {
                     Success = true,
                     JobId = Guid.NewGuid(),
                 };
             });
+            // listeners read the taxonomies again, so they are told after the lock is released
+            if (res.Success && TermSetChangeHandler != null)
+            {
+                TermSetChangeHandler(this, new TaxonomySetChangedEventArgs(name, TaxonomySetChangeType.TaxonomyDeleted));
+            }
             return res;
         }
 
         public BasicServiceMethodResult Deactivate(string name)
         {
+            return SetActive(name, false);
+        }
+
+        public BasicServiceMethodResult Activate(string name)
+        {
+            return SetActive(name, true);
+        }
+
+        private BasicServiceMethodResult SetActive(string name, bool active)
+        {
+            Taxonomy tx = null;
+            WithWriteLock(() =>
+            {
+                tx = GetTaxonomy(name);
+                if (tx != null)
+                {
+                    var props = configManager.GetTaxonomyProperties(name) ?? new TaxonomyProperties { Id = tx.Id, Language = tx.Language };
+                    props.Active = active;
+                    configManager.SetTaxonomyProperties(name, props);
+                }
+            });
+            if (tx == null)
+            {
+                return new BasicServiceMethodResult { Success = false, ErrorMessage = "Taxonomy " + name + " not found" };
+            }
+            if (TermSetChangeHandler != null)
+            {
+                TermSetChangeHandler(this, new TaxonomySetChangedEventArgs(name,
+                    active ? TaxonomySetChangeType.TaxonomyEnabled : TaxonomySetChangeType.TaxonomyDisabled));
+            }
             return new BasicServiceMethodResult
             {
                 Success = true,
             };
         }
 
-        public BasicServiceMethodResult Activate(string name)
+        private bool IsActive(string name)
         {
-            return new BasicServiceMethodResult
-            {
-                Success = true,
-            };
+            var props = configManager.GetTaxonomyProperties(name);
+            return props == null || props.Active;
         }
 
         public GetTaxonomyNamesResult GetAllTaxonomyNames()
@@ -170,7 +265,16 @@ namespace DRAVIREL.DocumentAnnotator.ExposedSvcImpl
 
         public GetTaxonomyNamesResult GetActiveTaxonomyNames()
         {
-            return GetAllTaxonomyNames();
+            GetTaxonomyNamesResult res = null;
+            WithReadLock(() =>
+            {
+                res = new GetTaxonomyNamesResult
+                {
+                    Success = true,
+                    Names = taxonomies.Keys.Where(IsActive).ToList()
+                };
+            });
+            return res;
         }
 
         public Taxonomy GetTaxonomyByName(string taxonomyName)
@@ -185,18 +289,94 @@ namespace DRAVIREL.DocumentAnnotator.ExposedSvcImpl
 
         public ReturnTaxonomyDataMessage DownloadTaxonomy(GetTaxonomyDataMessage taxonomyName)
         {
-            throw new NotImplementedException();
+            byte[] data = null;
+            WithReadLock(() =>
+            {
+                var tx = GetTaxonomy(taxonomyName.TaxonomyName);
+                if (tx != null)
+                    data = TaxonomySerializer.SerializeAsUTF8Bytes(tx);
+            });
+            if (data == null)
+            {
+                return new ReturnTaxonomyDataMessage
+                {
+                    Success = false,
+                    TaxonomyName = taxonomyName.TaxonomyName,
+                    ErrorMessage = "Taxonomy " + taxonomyName.TaxonomyName + " not found",
+                    TaxonomyData = new MemoryStream(),
+                };
+            }
+            return new ReturnTaxonomyDataMessage
+            {
+                Success = true,
+                TaxonomyName = taxonomyName.TaxonomyName,
+                TaxonomyData = new MemoryStream(data),
+            };
         }
 
         public ReturnPartialTaxonomiesMessage GetPartialTaxonomiesByTermIds(GetPartialTaxonomiesMessage termsIds)
         {
+            var ids = new HashSet<Guid>(termsIds.TermIds ?? new Guid[0]);
+            var partialTaxonomies = new List<Taxonomy>();
+            var termCount = 0;
+            WithReadLock(() =>
+            {
+                foreach (var tx in taxonomies.Values)
+                {
+                    var count = 0;
+                    var nodes = GetPartialNodes(tx.Nodes, ids, ref count);
+                    if (count > 0)
+                    {
+                        partialTaxonomies.Add(new Taxonomy
+                        {
+                            Id = tx.Id,
+                            Name = tx.Name,
+                            Description = tx.Description,
+                            Language = tx.Language,
+                            CreatedBy = tx.CreatedBy,
+                            Created = tx.Created,
+                            ModifiedBy = tx.ModifiedBy,
+                            Modified = tx.Modified,
+                            Nodes = nodes,
+                        });
+                        termCount += count;
+                    }
+                }
+            });
             // note that we cannot return null as the deserialization fails in this case!
             return new ReturnPartialTaxonomiesMessage
             {
                 Success = true,
-                PartialTaxonomies = new List<Taxonomy>(0),
-                TermCount = 0
+                PartialTaxonomies = partialTaxonomies,
+                TermCount = termCount
             };
+        }
+
+        /// <summary>
+        /// Copies of the nodes with one of the ids and of the nodes above them.
+        /// </summary>
+        private static List<TaxonomyNode> GetPartialNodes(IEnumerable<TaxonomyNode> nodes, HashSet<Guid> ids, ref int count)
+        {
+            var partialNodes = new List<TaxonomyNode>();
+            foreach (var node in nodes)
+            {
+                var children = GetPartialNodes(node.Nodes, ids, ref count);
+                var wanted = ids.Contains(node.Id);
+                if (wanted)
+                    count++;
+                if (wanted || children.Count > 0)
+                {
+                    partialNodes.Add(new TaxonomyNode
+                    {
+                        Id = node.Id,
+                        Name = node.Name,
+                        Description = node.Description,
+                        Rule = node.Rule,
+                        Nodes = children,
+                    });
+                }
+            }
+            return partialNodes;
         }
 
         public GetTaxonomyInfosResult GetTaxonomyInfos()
@@ -323,18 +503,25 @@ namespace DRAVIREL.DocumentAnnotator.ExposedSvcImpl
             return null;
         }
 
-        private static TaxonomyInfo GetInfo(Taxonomy taxonomy)
+        private TaxonomyInfo GetInfo(Taxonomy taxonomy)
         {
             return new TaxonomyInfo
             {
                 Name = taxonomy.Name,
                 Id = taxonomy.Id,
-                Active = true,
+                Active = IsActive(taxonomy.Name),
                 Licenced = false,
                 Description = taxonomy.Description,
                 CreatedDate = taxonomy.Created,
                 LastModifiedDate = taxonomy.Modified,
             };
+        }
+
+        private class ImportJob
+        {
+            public Taxonomy Taxonomy;
+            public bool Overwrite;
+            public bool Merge;
         }
 
         private void WithReadLock(Action code)
