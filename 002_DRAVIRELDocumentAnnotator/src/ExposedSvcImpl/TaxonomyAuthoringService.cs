@@ -2,6 +2,7 @@ using System;
 using ObvaTor.Core.Composition;
 using ObvaTor.Core.Model;
 using ObvaTor.Core.Services;
+using ObvaTor.Core.Utils;
 
 namespace DRAVIREL.DocumentAnnotator.ExposedSvcImpl
 {
@@ -81,8 +82,12 @@ namespace DRAVIREL.DocumentAnnotator.ExposedSvcImpl
             EditNodeResult result = editor.CopyNode(nodeId, targetId);
             if (result.ChangedNode != null && taxonomyChangeHandler != null)
             {
-                taxonomyChangeHandler(this,
-                    new TaxonomyChangeEventArgs(taxonomyName, result.ChangedNode, TermChangeType.Added));
+                // every node of the copied subtree is new
+                foreach (var node in CommonUtils.GetAllNodes(result.ChangedNode))
+                {
+                    taxonomyChangeHandler(this,
+                        new TaxonomyChangeEventArgs(taxonomyName, node, TermChangeType.Added));
+                }
             }
             return result;
         }
@@ -122,11 +127,16 @@ namespace DRAVIREL.DocumentAnnotator.ExposedSvcImpl
         public EditNodeResult DeleteNode(Guid nodeId, string taxonomyName)
         {
             var editor = taxonomyManager.CreateEditor(taxonomyName);
+            var deletedNode = editor.GetNode(nodeId);
             var result = editor.DeleteNode(nodeId);
             if (result.Success && taxonomyChangeHandler != null)
             {
-                taxonomyChangeHandler(this,
-                    new TaxonomyChangeEventArgs(taxonomyName, nodeId, TermChangeType.Deleted));
+                // the whole subtree of the node is gone
+                foreach (var node in CommonUtils.GetAllNodes(deletedNode))
+                {
+                    taxonomyChangeHandler(this,
+                        new TaxonomyChangeEventArgs(taxonomyName, node.Id, TermChangeType.Deleted));
+                }
             }
             return result;
         }

@@ -454,8 +454,10 @@ namespace ObvaTor.Core.Profiling
                 UpdateableProspectiveSearcher<int> cs = searcher as UpdateableProspectiveSearcher<int>;
                 if (cs != null)
                 {
-                    if (eventArgs.ChangeType == TermChangeType.Added)
+                    if (eventArgs.ChangeType == TermChangeType.Added ||
+                        (eventArgs.ChangeType == TermChangeType.Edited && !queryList.Exists(q => q != null && q.Node.Id == eventArgs.TermId)))
                     {
+                        // a node edited without a rule before has no entry yet: its new rule is added
                         String ruleString = eventArgs.TermNode.Rule;
                         if (!string.IsNullOrEmpty(ruleString))
                         {
