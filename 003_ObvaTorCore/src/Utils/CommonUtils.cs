@@ -28,6 +28,7 @@ namespace ObvaTor.Core.Utils
             if (!completed)
                 throw new Exception("Cannot convert string to UTF8 bytes");
 
+            Array.Resize(ref buffer, byteUsed);
             return buffer;
         }
 

@@ -18,7 +18,8 @@ namespace ObvaTor.Core.Utils
         public override int Read()
         {
             int c = theReader.Read();
-            Notify(new[] { (char)c }, 0, 1);
+            if (c >= 0)
+                Notify(new[] { (char)c }, 0, 1);
             return c;
         }
 

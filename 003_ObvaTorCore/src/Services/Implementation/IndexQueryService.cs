@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.ServiceModel.Activation;
-using System.Web;
+using System.Net;
 using Lucene.Net.Documents;
 using Lucene.Net.Index;
 using Lucene.Net.Search;
@@ -102,7 +102,8 @@ namespace ObvaTor.Core.Services.Implementation
 
             ret.Rank = -1;
             string body = GetValue(document, "body");
-            ret.Text = Highlight(HttpUtility.HtmlEncode(body), query);
+            // WebUtility: under Mono, System.Web's HttpUtility switches the process to the web configuration
+            ret.Text = Highlight(WebUtility.HtmlEncode(body), query);
             ret.Title = GetValue(document, "title");
             ret.Url = GetValue(document, "url");
 
