@@ -12,9 +12,10 @@ using Xunit;
 namespace DocumentAnnotator.Tests
 {
     /// <summary>
-    /// A host's part for core tests: a config file in a fresh temporary folder and the licence store.
+    /// A host's part for core tests: a config file and an index folder in a fresh temporary folder,
+    /// and the licence store.
     /// </summary>
-    internal class TestLocator : IServiceLocatorImplementation
+    internal class TestLocator : IServiceLocatorImplementation, IKnownFSPaths
     {
         public readonly string Dir = Path.Combine(Path.GetTempPath(), "da-tests-" + Guid.NewGuid().ToString("N"));
         private readonly IConfigManager configManager;
@@ -37,7 +38,8 @@ namespace DocumentAnnotator.Tests
         public ITaxonomyAuthoringServiceEx GetTaxonomyAuthoringServiceEx() { return null; }
         public IQueryIndex GetIndexQueryService() { return null; }
         public ITaxonomyProfiler GetTaxonomyProfiler() { return null; }
-        public IKnownFSPaths GetFsPaths() { return null; }
+        public IKnownFSPaths GetFsPaths() { return this; }
+        public string GetIdexesDirectory() { return Path.Combine(Dir, "index"); }
         public ITaxonomyNodeSuggestion GetSuggestionService() { return null; }
     }
 }

@@ -198,7 +198,8 @@ namespace ObvaTor.Core.Services.Implementation
             CheckIndexExists(name);
             activeIndex = name;
             SaveConfig();
-            IndexChanged(this, new IndexesChangedEventArgs(name, IndexChangeType.Activated));
+            if (IndexChanged != null)
+                IndexChanged(this, new IndexesChangedEventArgs(name, IndexChangeType.Activated));
         }
 
         public string GetIndexDirectory(string name)
