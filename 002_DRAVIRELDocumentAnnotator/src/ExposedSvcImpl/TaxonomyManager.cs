@@ -101,12 +101,17 @@ namespace DRAVIREL.DocumentAnnotator.ExposedSvcImpl
             WithWriteLock(() =>
             {
                 var old = GetTaxonomy(tx.Name);
+                // node ids stay unique across all taxonomies: ids of the others are not taken over
+                var usedIds = new HashSet<Guid>(taxonomies.Values.Where(t => t != old)
+                    .SelectMany(t => CommonUtils.GetAllNodes(t).Skip(1)).Select(n => n.Id));
                 if (old != null && !job.Overwrite)
                 {
-                    old.Nodes.AddRange(tx.Nodes);
+                    MergeNodes(old, old, tx.Nodes, usedIds);
                 }
                 else
                 {
+                    foreach (var n in CommonUtils.GetAllNodes(tx).Skip(1))
+                        TakeUnusedId(n, usedIds);
                     taxonomies[tx.Name] = tx;
                 }
                 SaveTaxonomy(tx.Name);
@@ -115,6 +120,36 @@ namespace DRAVIREL.DocumentAnnotator.ExposedSvcImpl
             {
                 TermSetChangeHandler(this, new TaxonomySetChangedEventArgs(tx.Name, TaxonomySetChangeType.TaxonomyAdded));
             }
+        }
+
+        /// <summary>
+        /// An imported node whose id the taxonomy holds is merged into that node, any other is added under the parent.
+        /// </summary>
+        private static void MergeNodes(Taxonomy taxonomy, TaxonomyNode parent, List<TaxonomyNode> imported, HashSet<Guid> usedIds)
+        {
+            foreach (var node in imported)
+            {
+                var target = CommonUtils.GetAllNodes(taxonomy).Skip(1).FirstOrDefault(n => n.Id == node.Id);
+                if (target != null)
+                {
+                    target.Name = node.Name;
+                    target.Description = node.Description;
+                    target.Rule = node.Rule;
+                }
+                else
+                {
+                    TakeUnusedId(node, usedIds);
+                    target = new TaxonomyNode { Id = node.Id, Name = node.Name, Description = node.Description, Rule = node.Rule };
+                    parent.Nodes.Add(target);
+                }
+                MergeNodes(taxonomy, target, node.Nodes, usedIds);
+            }
+        }
+
+        private static void TakeUnusedId(TaxonomyNode node, HashSet<Guid> usedIds)
+        {
+            if (!usedIds.Add(node.Id))
+                node.Id = Guid.NewGuid();
         }
 
         public QueryJobProgressResult QueryJobProgress(Guid jobId)
@@ -162,6 +197,15 @@ namespace DRAVIREL.DocumentAnnotator.ExposedSvcImpl
                 taxonomies.Add(tx.Name, tx);
                 SaveTaxonomy(tx.Name);
                 File.Delete(GetTaxonomyFilePath(oldName));
+                var props = configManager.GetTaxonomyProperties(oldName);
+                if (props != null)
+                {
+                    var allProps = configManager.GetAllTaxonomyProperties();
+                    allProps.Remove(oldName);
+                    configManager.SetAllTaxonomyProperties(allProps);
+                    // saves the bulk change with the new name's entry
+                    configManager.SetTaxonomyProperties(newName, props);
+                }
             });
             if (TermSetChangeHandler != null)
             {

@@ -8,6 +8,7 @@ using IProfiler = DRAVIREL.DocumentAnnotator.IProfiler;
 using MetaDictionary = DRAVIREL.DocumentAnnotator.Collections.MetaDictionary;
 using IxlaTo.DocumentAnnotator;
 using Xunit;
+using ObvaTor.Core.Utils;
 using CoreTaxonomy = ObvaTor.Core.Model.Taxonomy;
 using ServiceTaxonomyManager = DRAVIREL.DocumentAnnotator.ExposedSvcImpl.TaxonomyManager;
 
@@ -31,12 +32,12 @@ namespace DocumentAnnotator.Tests.Service
             return ServiceRunner.Soap<IProfiler>("Profiler").ProfileText(text, new MetaDictionary(), false, false);
         }
 
-        private static string Import(TaxonomyManagerClient manager, string fileName, byte[] data, bool overwrite)
+        private static string Import(TaxonomyManagerClient manager, string fileName, byte[] data, bool overwrite, bool merge = false)
         {
             Guid jobId;
             bool success;
             string name;
-            string error = manager.ImportFile(fileName, false, overwrite, new MemoryStream(data), out jobId, out success, out name);
+            string error = manager.ImportFile(fileName, merge, overwrite, new MemoryStream(data), out jobId, out success, out name);
             if (!success)
             {
                 return "refused: " + error;
@@ -47,6 +48,22 @@ namespace DocumentAnnotator.Tests.Service
                 Thread.Sleep(50);
             }
             return name;
+        }
+
+        private static byte[] Download(TaxonomyManagerClient manager, string name)
+        {
+            bool success;
+            Stream data;
+            manager.DownloadTaxonomy(ref name, out success, out data);
+            Assert.True(success);
+            var bytes = new MemoryStream();
+            data.CopyTo(bytes);
+            return bytes.ToArray();
+        }
+
+        private static Guid[] NodeIds(CoreTaxonomy taxonomy)
+        {
+            return CommonUtils.GetAllNodes(taxonomy).Skip(1).Select(n => n.Id).ToArray();
         }
 
         [Fact]
@@ -88,8 +105,12 @@ namespace DocumentAnnotator.Tests.Service
                 var savedConfig = new ObvaTor.Core.Services.Implementation.XmlFileConfigManager(Path.Combine(ServiceRunner.ProgramDataDir, "config.xml"));
                 Assert.False(savedConfig.GetTaxonomyProperties("Geo").Active);
 
-                Assert.True(manager.Activate("Geo").Success);
-                Assert.Equal(new[] { "Geo", "Places" }, Profile("Paris").Keys.OrderBy(k => k));
+                Assert.True(manager.Rename("Geo", "Regions").Success);
+                Assert.Equal(new[] { "Places" }, manager.GetActiveTaxonomyNames().Names);
+                Assert.Equal(new[] { "Places" }, Profile("Paris").Keys);
+
+                Assert.True(manager.Activate("Regions").Success);
+                Assert.Equal(new[] { "Places", "Regions" }, Profile("Paris").Keys.OrderBy(k => k));
             }
         }
 
@@ -99,7 +120,7 @@ namespace DocumentAnnotator.Tests.Service
             using (new ServiceRunner())
             {
                 var manager = Manager();
-                byte[] artx = ObvaTor.Core.Utils.TaxonomySerializer.SerializeAsUTF8Bytes(Geo);
+                byte[] artx = TaxonomySerializer.SerializeAsUTF8Bytes(Geo);
 
                 Assert.Equal("Geo", Import(manager, "geo.artx", artx, false));
                 Assert.Equal("Weather_SKOS", Import(manager, "Weather_SKOS.rdf", Encoding.UTF8.GetBytes(Skos), false));
@@ -121,25 +142,66 @@ namespace DocumentAnnotator.Tests.Service
             using (new ServiceRunner(Geo))
             {
                 var manager = Manager();
-                string name = "Geo";
-                bool success;
-                Stream data;
-                manager.DownloadTaxonomy(ref name, out success, out data);
-                Assert.True(success);
-                var bytes = new MemoryStream();
-                data.CopyTo(bytes);
+                byte[] bytes = Download(manager, "Geo");
 
                 Assert.True(manager.BeginDelete("Geo").Success);
-                Assert.Equal("Geo", Import(manager, "Geo.artx", bytes.ToArray(), false));
+                Assert.Equal("Geo", Import(manager, "Geo.artx", bytes, false));
 
                 Taxonomy imported = manager.GetTaxonomyByName("Geo");
                 Assert.Equal(Geo.Id, imported.Id);
                 TaxonomyNode france = imported.Nodes.Single().Nodes.Single();
                 Assert.Equal(new object[] { Geo.Nodes[0].Nodes[0].Id, "France", "paris" }, new object[] { france.Id, france.Name, france.Rule });
 
-                name = "Nope";
+                string name = "Nope";
+                bool success;
+                Stream data;
                 Assert.NotNull(manager.DownloadTaxonomy(ref name, out success, out data));
                 Assert.False(success);
+            }
+        }
+
+        [Fact]
+        public void MergedDownloadUpdatesItsNodesOnceAndAddsTheNewOnes()
+        {
+            var geo = ServiceRunner.Taxonomy("Geo", "Europe", "France", "paris OR lyon");
+            geo.Nodes[0].Nodes.Add(new ObvaTor.Core.Model.TaxonomyNode { Id = Guid.NewGuid(), Name = "Germany", Rule = "berlin" });
+            using (new ServiceRunner(geo, ServiceRunner.Taxonomy("Places", "Cities", "Rome", "rome")))
+            {
+                var manager = Manager();
+                CoreTaxonomy file = TaxonomySerializer.Load(Download(manager, "Geo"), "Geo.artx").Taxonomy;
+                file.Nodes[0].Nodes[0].Rule = "paris OR marseille";
+                file.Nodes[0].Nodes.Add(new ObvaTor.Core.Model.TaxonomyNode { Id = Guid.NewGuid(), Name = "Spain", Rule = "madrid" });
+
+                Assert.Equal("Geo", Import(manager, "Geo.artx", TaxonomySerializer.SerializeAsUTF8Bytes(file), false, true));
+                for (int i = 0; i < 100 && Profile("Madrid").Count == 0; i++)
+                {
+                    Thread.Sleep(50);
+                }
+
+                MetaDictionary result = Profile("Marseille, Berlin, Madrid and Rome");
+                Assert.Equal(new[] { "/Europe/France", "/Europe/Germany", "/Europe/Spain" }, result["Geo"].OrderBy(p => p));
+                Assert.Equal(new[] { "/Cities/Rome" }, result["Places"]);
+                Assert.Empty(Profile("Lyon"));
+                CoreTaxonomy saved = new ServiceTaxonomyManager().GetTaxonomyByName("Geo");
+                Assert.Equal(NodeIds(file), NodeIds(saved));
+                Assert.Equal("madrid", saved.Nodes.Single().Nodes[2].Rule);
+            }
+        }
+
+        [Fact]
+        public void BackupImportedBesideItsRenamedCopyGetsNewNodeIds()
+        {
+            using (new ServiceRunner(Geo))
+            {
+                var manager = Manager();
+                byte[] backup = Download(manager, "Geo");
+                Assert.True(manager.Rename("Geo", "Places").Success);
+
+                Assert.Equal("Geo", Import(manager, "Geo.artx", backup, false));
+
+                Assert.Equal(new[] { "Geo", "Places" }, Profile("Paris").Keys.OrderBy(k => k));
+                Assert.Equal(NodeIds(Geo), NodeIds(new ServiceTaxonomyManager().GetTaxonomyByName("Places")));
+                Assert.Empty(NodeIds(Geo).Intersect(NodeIds(new ServiceTaxonomyManager().GetTaxonomyByName("Geo"))));
             }
         }
 
