@@ -1,6 +1,7 @@
 /*
  * Text filter: turns a document body into plain text for profiling. Plain text (UTF-8) and HTML
- * (tags dropped, entities decoded) are supported; anything else is refused.
+ * (tags and the content of script and style elements dropped, entities decoded) are supported;
+ * anything else is refused.
  */
 using System;
 using System.IO;
@@ -13,7 +14,8 @@ namespace ObvaTor.Filter
 {
     public static class Extractor
     {
-        private static readonly Regex HtmlTag = new Regex(@"<!--.*?-->|<[^>]*>", RegexOptions.Singleline);
+        private static readonly Regex HtmlTag = new Regex(@"<!--.*?-->|<(script|style)\b[^>]*>.*?</\1\s*>|<[^>]*>",
+            RegexOptions.Singleline | RegexOptions.IgnoreCase);
 
         public static bool IsContentTypeSupported(string contentType)
         {

@@ -452,6 +452,15 @@ namespace ObvaTor.Core.Profiling
             Trace.Message("TaxonomyProfiler.OnTaxonomyChanged: " + eventArgs.ChangeType);
             queryMapLock.WithWriteLock(() => {
                 UpdateableProspectiveSearcher<int> cs = searcher as UpdateableProspectiveSearcher<int>;
+                if (eventArgs.ChangeType != TermChangeType.Deleted && !string.IsNullOrEmpty(eventArgs.TermNode.Rule))
+                {
+                    // the term-hash searcher drops a rule it cannot hold (wildcard, prefix, fuzzy, range and the like)
+                    Query query = TryParseQuery(eventArgs.TermNode.Rule);
+                    if (query != null && !SimpleQuery.TryCreateFromLuceneQuery(query).HasValue)
+                    {
+                        cs = null;
+                    }
+                }
                 if (cs != null)
                 {
                     if (eventArgs.ChangeType == TermChangeType.Added ||

@@ -8,11 +8,11 @@ namespace DocumentAnnotator.Tests.Core
     public class ExtractorTests
     {
         [Fact]
-        public void PlainTextAndHtmlBecomeText()
+        public void PlainTextAndHtmlBecomeTextWithoutScriptsAndStyles()
         {
             Assert.Equal("Grüße aus Köln", Extractor.Extract(Encoding.UTF8.GetBytes("Grüße aus Köln"), "text/plain; charset=utf-8"));
 
-            byte[] html = Encoding.UTF8.GetBytes("<html><body><p>Fish &amp; chips</p><!-- <b>hidden</b> --><br/>&lt;tasty&gt;</body></html>");
+            byte[] html = Encoding.UTF8.GetBytes("<html><head><style>p { color: red }</style><SCRIPT type=\"text/javascript\">paris()</script ></head><body><p>Fish &amp; chips</p><!-- <b>hidden</b> --><br/>&lt;tasty&gt;</body></html>");
             string text = Extractor.ExtractFromFileAsReader(html, ".html").ReadToEnd();
             Assert.Equal("Fish & chips <tasty>", string.Join(" ", text.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)));
             Assert.Equal(text, Extractor.Extract(html, "text/html"));

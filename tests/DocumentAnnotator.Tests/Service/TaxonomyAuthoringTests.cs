@@ -107,6 +107,23 @@ namespace DocumentAnnotator.Tests.Service
         }
 
         [Fact]
+        public void WildcardRulesSetAfterTheFirstProfilingMatchAtOnce()
+        {
+            using (new ServiceRunner(Geo))
+            {
+                Assert.Equal(new[] { "/Europe/France" }, Profile("Paris")["Geo"]);
+
+                Guid italy = Authoring().AddNode(Geo.Nodes[0].Id, "Italy", "Geo").ChangedNode.Id;
+                Assert.True(Authoring().UpdateNode(italy, "Italy", "", "milan*", "Geo").Success);
+                Assert.Equal(new[] { "/Europe/Italy" }, Profile("Milanese food")["Geo"]);
+
+                Assert.True(Authoring().UpdateNode(Geo.Nodes[0].Nodes[0].Id, "France", "", "lyon*", "Geo").Success);
+                Assert.Empty(Profile("Paris"));
+                Assert.Equal(new[] { "/Europe/France" }, Profile("Lyonnaise food")["Geo"]);
+            }
+        }
+
+        [Fact]
         public void SuggestionsAnswerOverHttpGet()
         {
             var geo = ServiceRunner.Taxonomy("Geo", "Europe", "France", "paris");
