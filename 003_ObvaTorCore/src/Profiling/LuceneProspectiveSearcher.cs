@@ -55,6 +55,8 @@ namespace ObvaTor.Core.Profiling
 
                 result.Add(entry.Value);
             }
+            searcher.IndexReader.Dispose();
+            ramDir.Dispose();
             return result;
         }
 

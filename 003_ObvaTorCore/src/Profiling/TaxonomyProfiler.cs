@@ -82,9 +82,11 @@ namespace ObvaTor.Core.Profiling
                     if (string.IsNullOrEmpty(indexName))
                     {
                         Trace.Error("No active index");
-                        return;
                     }
-                    InitLuceneIndex(indexManager.GetIndexDirectory(indexName));
+                    else
+                    {
+                        InitLuceneIndex(indexManager.GetIndexDirectory(indexName));
+                    }
                 }
                 taxonomyManager.TermSetChangeHandler += OnTermStoreChanged;
 
@@ -143,7 +145,6 @@ namespace ObvaTor.Core.Profiling
             {
                 Trace.Message("Licence not found");
             }
-            queryList.Clear();
             int nextQueryId = 0;
 
             List<KeyValuePair<Query, int>> queryIdPairs = new List<KeyValuePair<Query, int>>();
@@ -154,6 +155,7 @@ namespace ObvaTor.Core.Profiling
                 Trace.Error("Unable to obtain list of active taxonomy names: " + taxonomyNames.ErrorMessage);
                 return;
             }
+            queryList.Clear();
             foreach (string taxonomyName in taxonomyNames.Names)
             {
                 TaxonomyProperties tp = CoreUtils.GetTaxonomyProperties(taxonomyName, configManager);
@@ -312,24 +314,29 @@ namespace ObvaTor.Core.Profiling
                         startFragmentSb.Append(buf, index, charReadCount);
                     }
                 };
-            using (WiretapReader wtReader = new WiretapReader(reader))
+            List<Guid> result = null;
+            // the searcher and the query list change together under the write lock
+            queryMapLock.WithReadLock(() =>
             {
-                wtReader.ChunkRead += chunkReadHandler;
-                TokenStream tokenizer = LuceneFactory.CreateTokenizer(wtReader);
-                ret = searcher.Search(tokenizer);
-                if (totalCharsRead > MaxStoredFieldLength)
+                using (WiretapReader wtReader = new WiretapReader(reader))
                 {
-                    startFragmentSb[999999] = '…';
+                    wtReader.ChunkRead += chunkReadHandler;
+                    TokenStream tokenizer = LuceneFactory.CreateTokenizer(wtReader);
+                    ret = searcher.Search(tokenizer);
+                    if (totalCharsRead > MaxStoredFieldLength)
+                    {
+                        startFragmentSb[999999] = '…';
+                    }
+                    wtReader.Close();
                 }
-                wtReader.Close();
-                startFragment = startFragmentSb.ToString();
-            }
-            List<Guid> result = new List<Guid>(ret.Count);
-            foreach (int i in ret)
-            {
-                LuceneQuery query = queryList[i];
-                result.Add(query.Node.Id);
-            }
+                result = new List<Guid>(ret.Count);
+                foreach (int i in ret)
+                {
+                    LuceneQuery query = queryList[i];
+                    result.Add(query.Node.Id);
+                }
+            });
+            startFragment = startFragmentSb.ToString();
 
             if (null != indexWriter && !dontAddToIndex)
             {
@@ -471,8 +478,11 @@ namespace ObvaTor.Core.Profiling
                         if (!string.IsNullOrEmpty(ruleString))
                         {
                             var newQuery = TryParseQuery(ruleString);
-                            queryList.Add(new LuceneQuery { Node = eventArgs.TermNode, Query = newQuery });
-                            cs.AddRule(newQuery, queryList.Count - 1);
+                            if (newQuery != null)
+                            {
+                                queryList.Add(new LuceneQuery { Node = eventArgs.TermNode, Query = newQuery });
+                                cs.AddRule(newQuery, queryList.Count - 1);
+                            }
                         }
                     }
                     else if (eventArgs.ChangeType == TermChangeType.Deleted)
@@ -498,6 +508,13 @@ namespace ObvaTor.Core.Profiling
                                 if (queryList[i] != null && queryList[i].Node.Id == eventArgs.TermId)
                                 {
                                     Query newQuery = TryParseQuery(ruleString);
+                                    if (newQuery == null)
+                                    {
+                                        // a rule that does not parse matches nothing, as after a rebuild
+                                        cs.RemoveRule(queryList[i].Query, i);
+                                        queryList[i] = null;
+                                        break;
+                                    }
                                     // because luceneQueries is used in ProfileTextStream for lucene insertion, 
                                     // the invalid item is replaced here with a valid one
                                     LuceneQuery q = new LuceneQuery { Node = eventArgs.TermNode, Query = newQuery };
@@ -542,6 +559,10 @@ namespace ObvaTor.Core.Profiling
         /// <param name="documentUid">GUID of the document to delete</param>
         public void DeleteDocumentIndex(Guid documentUid)
         {
+            if (null == indexWriter)
+            {
+                return;
+            }
             indexWriter.DeleteDocuments(new Term(PrimaryKey, documentUid.ToString()));
             indexWriter.Commit();
         }
@@ -552,6 +573,10 @@ namespace ObvaTor.Core.Profiling
 
         public void DeleteDocumentIndexForListItem(Guid listId, int documentId)
         {
+            if (null == indexWriter)
+            {
+                return;
+            }
             BooleanQuery bq = new BooleanQuery(true);
             Term t = new Term("sharepoint_list_uid", listId.ToString());
             bq.Add(new TermQuery(t), Occur.MUST);
@@ -602,6 +627,20 @@ namespace ObvaTor.Core.Profiling
         public void Dispose()
         {
             Trace.Message("TaxonomyProfiler.Dispose()");
+            if (null != taxonomyManager)
+            {
+                taxonomyManager.TermSetChangeHandler -= OnTermStoreChanged;
+                ITaxonomyAuthoringServiceEx taxonomyAuthor = ServiceLocator.GetTaxonomyAuthoringServiceEx();
+                if (taxonomyAuthor != null)
+                {
+                    taxonomyAuthor.TaxonomyChangeHandler -= OnTaxonomyChanged;
+                }
+            }
+            if (null != indexWriter)
+            {
+                indexWriter.Dispose();
+                fsDirectory.Dispose();
+            }
         }
 
     }

@@ -403,18 +403,20 @@ namespace ObvaTor.Core.Profiling
         {
             // mark queries as deleted, not actually removing a rule from the queryList
             uint queryCountToRemove = (uint)queries.Count;
-            uint remainingQueryCount = queryCount - queryCountToRemove;
-            if (deletedQueryCount + queryCountToRemove > queryCount)
+            uint remainingQueryCount = queryCount - (uint)deletedQueryCount - queryCountToRemove;
+            if (deletedQueryCount + queryCountToRemove > remainingQueryCount)
             {
-                // if the number of deleted queries should exceed the total number,
-                // we should fully purge all the queries and only then apply queries
-                // to be removed
+                // if the number of deleted queries should exceed the number of remaining ones,
+                // we should fully purge all the queries, leaving out the queries to be removed
 
+                var removedIds = new HashSet<TId>();
+                foreach (var query in queries)
+                    removedIds.Add(query.Value);
                 var newQueries = new KeyValuePair<SimpleQuery, TId>[remainingQueryCount];
                 int iNewQueryList = 0;
-                for (uint i = 0; i < queryList.Length; i++)
+                for (uint i = 0; i < queryCount; i++)
                 {
-                    if (!QueryDeleted(i))
+                    if (!QueryDeleted(i) && !removedIds.Contains(queryList[i].Value))
                         newQueries[iNewQueryList++] = queryList[i];
                 }
 
@@ -435,6 +437,7 @@ namespace ObvaTor.Core.Profiling
                 {
                     var queryIndex = reverseQueryIndex[query.Value];
                     SetInBitMap(deletedQueriesMap, queryIndex);
+                    deletedQueryCount++;
                 }
             }
         }
@@ -459,7 +462,7 @@ namespace ObvaTor.Core.Profiling
 
             queryList = null;
 
-            termTable = null;
+            termTable = new Dictionary<string, DictionaryEntry>();
 
             deletedQueriesMap = null;
             deletedQueryCount = 0;

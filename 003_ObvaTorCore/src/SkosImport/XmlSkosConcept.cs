@@ -243,9 +243,9 @@ namespace ObvaTor.Core.SkosImport
                             Trace.Warning("Unparseable id in concept {0}: {1}",
                                 this.PreferredLabel, id);
                         }
+                        break;
                     }
                 }
-                break;
             }
 
             return true;

@@ -24,7 +24,7 @@ namespace ObvaTor.Core.Utils
 
         public static TaxonomyFileContent Load(string fileName)
         {
-            using (FileStream fileStream = new FileStream(fileName, FileMode.Open))
+            using (FileStream fileStream = new FileStream(fileName, FileMode.Open, FileAccess.Read))
             {
                 return Load(fileStream, fileName);
             }

@@ -1,20 +1,20 @@
 using System;
-using System.Collections.Specialized;
+using System.Collections.Generic;
 
 namespace ObvaTor.Core.Utils {
     /// <summary>
     /// URL Builder. Based on System.UriBuilder class, but uses a NameValueCollection to easier work with url querystrings  
     /// </summary>
     public class UrlBuilder : UriBuilder {
-        private StringDictionary _queryString = null;
+        private Dictionary<string, string> _queryString = null;
 
         /// <summary>
         /// Returns a name-value collection of all query strings 
         /// </summary>
-        public StringDictionary QueryString {
+        public Dictionary<string, string> QueryString {
             get {
                 if (_queryString == null) {
-                    _queryString = new StringDictionary();
+                    _queryString = new Dictionary<string, string>();
                     PopulateQueryString();
                 }
                 return _queryString;
@@ -112,7 +112,7 @@ namespace ObvaTor.Core.Utils {
                 string[] queryStringPairs = queryStr.Split('&');
                 foreach (string queryStringPair in queryStringPairs) {
                     // Split the name/value pair 
-                    string[] queryStringItems = queryStringPair.Split('=');
+                    string[] queryStringItems = queryStringPair.Split(new[] { '=' }, 2);
 
                     // If the array doesn't contain at least two items, then just skip it 
                     if (queryStringItems.Length < 2)

@@ -23,6 +23,11 @@ namespace ObvaTor.Core.Utils
             return c;
         }
 
+        public override int Peek()
+        {
+            return theReader.Peek();
+        }
+
         public override int Read(char[] buffer, int index, int count)
         {
             int result = theReader.Read(buffer, index, count);
@@ -35,6 +40,13 @@ namespace ObvaTor.Core.Utils
             int result = theReader.ReadBlock(buffer, index, count);
             Notify(buffer, index, result);
             return result;
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                theReader.Dispose();
+            base.Dispose(disposing);
         }
 
         private void Notify(char[] buf, int index, int count)

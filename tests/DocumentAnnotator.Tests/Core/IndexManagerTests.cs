@@ -34,16 +34,24 @@ namespace DocumentAnnotator.Tests.Core
         [Fact]
         public void ActiveIndexStaysAndInvalidNamesAreRefused()
         {
-            new TestLocator();
+            var locator = new TestLocator();
             IndexManager.InitDefaultIndex();
             var manager = new IndexManager();
 
             Assert.Throws<ArgumentException>(() => manager.RemoveIndex("Default"));
+            Assert.Throws<ArgumentException>(() => manager.RemoveIndex("DEFAULT"));
             Assert.Throws<ArgumentException>(() => manager.RenameIndex("Default", "Other"));
+            Assert.Throws<ArgumentException>(() => manager.RenameIndex("default", "Other"));
             Assert.Throws<ArgumentException>(() => manager.AddIndex("bad/name"));
             Assert.Throws<ArgumentException>(() => manager.AddIndex("default"));
+            Assert.Throws<ArgumentException>(() => manager.AddIndex(".."));
             Assert.Equal(new[] { "Default" }, manager.GetIndexNames());
             Assert.Equal("Default", manager.GetActiveIndex());
+            Assert.True(Directory.Exists(Path.Combine(locator.GetIdexesDirectory(), "Default")));
+
+            manager.AddIndex("News");
+            manager.RemoveIndex("NEWS");
+            Assert.Equal(new[] { "Default" }, manager.GetIndexNames());
         }
     }
 }

@@ -54,7 +54,12 @@ namespace DocumentAnnotator.Tests.Core
             try
             {
                 TaxonomySerializer.Save(taxonomy, file);
-                TaxonomyFileContent content = TaxonomySerializer.Load(file);
+                TaxonomyFileContent content;
+                // loaded while another reader holds the file open
+                using (new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.Read))
+                {
+                    content = TaxonomySerializer.Load(file);
+                }
 
                 Taxonomy loaded = content.Taxonomy;
                 Assert.False(content.Licenced);

@@ -47,6 +47,9 @@ namespace DocumentAnnotator.Tests.Service
                 Assert.Equal(new[] { "d4", "d3" }, firstPage.TaxHits.Select(h => h.DocId));
                 TaxHit last = Assert.Single(Index().GetTaxHits(2, 2, "DocId", "desc", "paris").TaxHits);
                 Assert.Equal(new object[] { "d1", "http://docs.example/d1", "One" }, new object[] { last.DocId, last.Url, last.Title });
+                TaxHitCollection beyondLast = Index().GetTaxHits(3, 2, "DocId", "desc", "paris");
+                Assert.True(beyondLast.Success);
+                Assert.Empty(beyondLast.TaxHits);
 
                 Profile("d4", "Four", "Madrid");
                 Assert.Equal(new[] { "d1", "d3" }, Index().GetTaxHits(1, 10, "DocId", "asc", "paris").TaxHits.Select(h => h.DocId));

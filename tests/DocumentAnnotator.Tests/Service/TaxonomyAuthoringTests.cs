@@ -94,8 +94,14 @@ namespace DocumentAnnotator.Tests.Service
                 Assert.Equal(new[] { "/Europe/France" }, Profile("Paris and Madrid")["Geo"]);
 
                 Guid spain = Authoring().AddNode(Geo.Nodes[0].Id, "Spain", "Geo").ChangedNode.Id;
+                Assert.True(Authoring().UpdateNode(spain, "Spain", "ES", "madrid AND (", "Geo").Success);
+                Assert.Equal(new[] { "/Europe/France" }, Profile("Paris and Madrid")["Geo"]);
                 Assert.True(Authoring().UpdateNode(spain, "Spain", "ES", "madrid", "Geo").Success);
                 Assert.Equal(new[] { "/Europe/France", "/Europe/Spain" }, Profile("Paris and Madrid")["Geo"].OrderBy(p => p));
+                // a rule that no longer parses matches nothing
+                Assert.True(Authoring().UpdateNode(spain, "Spain", "ES", "madrid AND (", "Geo").Success);
+                Assert.Equal(new[] { "/Europe/France" }, Profile("Paris and Madrid")["Geo"]);
+                Assert.True(Authoring().UpdateNode(spain, "Spain", "ES", "madrid", "Geo").Success);
 
                 Assert.True(Authoring().UpdateNode(Geo.Nodes[0].Id, "Europa", "", "", "Geo").Success);
                 Assert.True(Authoring().DeleteNode(spain, "Geo").Success);
@@ -131,7 +137,7 @@ namespace DocumentAnnotator.Tests.Service
             geo.Nodes[0].Nodes.Add(new TaxonomyNode { Id = Guid.NewGuid(), Name = "Outre-France" });
             using (new ServiceRunner(geo))
             {
-                string json = new WebClient().DownloadString(ServiceRunner.BaseAddress + "web/NodeSuggestion/GetSuggestion?matchBy=fr&taxonomyName=Geo&limit=5");
+                string json = new WebClient().DownloadString(ServiceRunner.BaseAddress + "web/NodeSuggestion/GetSuggestion?matchBy=Fr&taxonomyName=Geo&limit=5");
 
                 Assert.StartsWith("[{\"Id\":\"" + geo.Nodes[0].Nodes[0].Id + "\",\"Name\":\"France\",\"Path\":\"\\/Europe\\/France\"}", json);
                 Assert.True(json.IndexOf("Frankish Lands") < json.IndexOf("Outre-France"));

@@ -138,13 +138,13 @@ namespace ObvaTor.Core.Services.Implementation
         public void RemoveIndex(string name)
         {
             CheckIndexExists(name);
-            if (name == GetActiveIndex())
+            if (NameEq(name, GetActiveIndex()))
             {
                 throw new ArgumentException("Unable to remove active index");
             }
 
             RemoveIndexDir(name);
-            if (!indexes.Remove(name))
+            if (indexes.RemoveAll(s => NameEq(s, name)) == 0)
             {
                 throw new ArgumentException("No index with name " + name);
             }
@@ -171,7 +171,7 @@ namespace ObvaTor.Core.Services.Implementation
         {
             CheckIndexExists(name);
             CheckName(newName);
-            if (name == GetActiveIndex())
+            if (NameEq(name, GetActiveIndex()))
             {
                 throw new ArgumentException("Unable to rename active index");
             }
@@ -228,7 +228,8 @@ namespace ObvaTor.Core.Services.Implementation
 
         private static void CheckName(string name)
         {
-            if (name.IndexOfAny(Path.GetInvalidFileNameChars()) >= 0)
+            // a name of dots only ("..") would stand for the indexes folder or its parent
+            if (name.IndexOfAny(Path.GetInvalidFileNameChars()) >= 0 || name.Trim('.').Length == 0)
             {
                 throw new ArgumentException("Name " + name + " is not valid for index");
             }

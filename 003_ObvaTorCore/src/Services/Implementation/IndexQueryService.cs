@@ -92,8 +92,12 @@ namespace ObvaTor.Core.Services.Implementation
                 return ret;
             }
 
-            var reader = DirectoryReader.Open(indexDir);
-            var document = reader.Document(scoreDoc.Doc);
+            Document document;
+            using (indexDir)
+            using (var reader = DirectoryReader.Open(indexDir))
+            {
+                document = reader.Document(scoreDoc.Doc);
+            }
             if (document == null)
             {
                 return ret;
@@ -167,7 +171,7 @@ namespace ObvaTor.Core.Services.Implementation
             if (page > 0 && itemsPerPage > 0)
             {
                 int offset = (page - 1) * itemsPerPage;
-                taxHits = taxHits.GetRange(offset, Math.Min(taxHits.Count - offset, itemsPerPage));
+                taxHits = taxHits.Skip(offset).Take(itemsPerPage).ToList();
             }
 
             ret.TaxHits = taxHits;
@@ -198,40 +202,51 @@ namespace ObvaTor.Core.Services.Implementation
                 return new List<TaxHit>(0);
             }
             
-            var reader = DirectoryReader.Open(indexDir);
-            var searcher = new IndexSearcher(reader);
-
-            var parser = LuceneFactory.GetQueryParser();
-            var q = parser.Parse(query);
-            var hits = searcher.Search(q, 1000);
-
-            List<TaxHit> result = new List<TaxHit>(hits.ScoreDocs.Length);
-            int rank = 1;
-            foreach (ScoreDoc hit in hits.ScoreDocs)
+            using (indexDir)
+            using (var reader = DirectoryReader.Open(indexDir))
             {
-                Document doc = reader.Document(hit.Doc);
-                result.Add(new TaxHit { DocId = GetValue(doc, "uid"),
-                                        Url = GetValue(doc, "url"), 
-                                        Title = GetValue(doc, "title"),
-                                        Rank = rank++ });
+                var searcher = new IndexSearcher(reader);
+
+                var parser = LuceneFactory.GetQueryParser();
+                var q = parser.Parse(query);
+                var hits = searcher.Search(q, 1000);
+
+                List<TaxHit> result = new List<TaxHit>(hits.ScoreDocs.Length);
+                int rank = 1;
+                foreach (ScoreDoc hit in hits.ScoreDocs)
+                {
+                    Document doc = reader.Document(hit.Doc);
+                    result.Add(new TaxHit { DocId = GetValue(doc, "uid"),
+                                            Url = GetValue(doc, "url"), 
+                                            Title = GetValue(doc, "title"),
+                                            Rank = rank++ });
+                }
+                return result;
             }
-            return result;
         }
 
         private ScoreDoc SearchByFieldValue(string field, string value)
         {
             // perform search
             Directory dir = OpenIndexDirectory();
-            IndexSearcher searcher = new IndexSearcher(DirectoryReader.Open(dir));
-            TermQuery q = new TermQuery(new Term(field, value));
-            TopDocs hits = searcher.Search(q, 1);
-
-            if (hits.ScoreDocs.Length < 1)
+            if (dir == null)
             {
                 return null;
             }
+            using (dir)
+            using (var reader = DirectoryReader.Open(dir))
+            {
+                IndexSearcher searcher = new IndexSearcher(reader);
+                TermQuery q = new TermQuery(new Term(field, value));
+                TopDocs hits = searcher.Search(q, 1);
 
-            return hits.ScoreDocs[0];
+                if (hits.ScoreDocs.Length < 1)
+                {
+                    return null;
+                }
+
+                return hits.ScoreDocs[0];
+            }
         }
 
         private static string GetValue(Document document, string fieldName)

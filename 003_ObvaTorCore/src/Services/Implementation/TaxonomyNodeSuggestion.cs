@@ -34,6 +34,8 @@ namespace ObvaTor.Core.Services.Implementation
             int resultLimit = limit >= 0 ? limit : 10; 
                                                        
             HashSet<Guid> matchedItems = new HashSet<Guid>();
+            // node names are kept lower-cased
+            matchBy = matchBy.ToLower();
             
             List<TaxonomyNodeSuggestionItem> result = new List<TaxonomyNodeSuggestionItem>();
             bool limitExceeded = false;
@@ -93,7 +95,7 @@ namespace ObvaTor.Core.Services.Implementation
                             Path = node.Path
                         });
 
-                        if (otherItems.Count >= resultLimit)
+                        if (result.Count + otherItems.Count >= resultLimit)
                         {
                             limitExceeded = true;
                             break;

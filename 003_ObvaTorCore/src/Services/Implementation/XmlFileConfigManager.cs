@@ -93,8 +93,8 @@ namespace ObvaTor.Core.Services.Implementation
         ///<inheritdoc/>
         public IDictionary<string, TaxonomyProperties> GetAllTaxonomyProperties()
         {
-            return new Dictionary<string, TaxonomyProperties>(
-                config.taxonomyProperties);
+            return config.taxonomyProperties == null ? new Dictionary<string, TaxonomyProperties>() :
+                new Dictionary<string, TaxonomyProperties>(config.taxonomyProperties);
         }
 
         ///<inheritdoc/>
@@ -103,6 +103,7 @@ namespace ObvaTor.Core.Services.Implementation
         {
             config.taxonomyProperties = new SerializableDictionary<string,
                 TaxonomyProperties>(props);
+            Save();
         }
 
         ///<inheritdoc/>
