@@ -1,7 +1,7 @@
 /*
  * Sends a document's title, address and text to the profiling service and returns the returned
  * categories grouped under caller-chosen field names. GetTaxonomy calls setup to build the client
- * on first use, then reuses it. requestedTaxonomies and customfields are semicolon lists matched
+ * on first use, then reuses it until it faults. requestedTaxonomies and customfields are semicolon lists matched
  * by position.
  */
 using System;
@@ -32,7 +32,7 @@ client = new IxlaTo.DocumentAnnotator.ProfilerClient(binding, endPointAddress);
 }
 public string GetTaxonomy(string webservice, string title, string path, string text, string requestedTaxonomies, string customfields, bool removePrefix)
 {
-if (client == null)
+if (client == null || client.State == CommunicationState.Faulted)
 {
 setup(webservice);
 }
@@ -70,10 +70,10 @@ addMetaInfo.Add("url", new StringList { path });
 MetaDictionary metadata = client.ProfileText(text, addMetaInfo, false, false);
 foreach (KeyValuePair<string, StringList> entry in metadata)
 {
-Trace("Metadata key: " + entry.Key);
+Trace("Metadata key: {0}", entry.Key);
 foreach (string item in entry.Value)
 {
-Trace("Metadata value: " + item);
+Trace("Metadata value: {0}", item);
 }
 // The category match ignores case. If several entries match, the last one wins. The index is also
 // used on fields, so fields needs at least as many entries as taxs.
@@ -93,7 +93,7 @@ string z = y;
 if (removePrefix == true)
 {
 metadataresults[fields[taxoffset]] =
-Convert.ToString(metadataresults[fields[taxoffset]]) + z + ";";
+Convert.ToString(metadataresults[fields[taxoffset]]) + z.Substring(z.LastIndexOf('/') + 1) + ";";
 }
 else
 {

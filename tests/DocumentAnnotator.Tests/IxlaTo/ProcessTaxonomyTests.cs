@@ -22,7 +22,7 @@ namespace DocumentAnnotator.Tests.IxlaTo
         private static ServiceRunner Start()
         {
             return new ServiceRunner(
-                ServiceRunner.Taxonomy("TaxA", "Sports", "Football", "football"),
+                ServiceRunner.Taxonomy("TaxA", "Sports", "Football {soccer}", "football"),
                 ServiceRunner.Taxonomy("TaxB", "Europe", "France", "paris"));
         }
 
@@ -38,7 +38,7 @@ namespace DocumentAnnotator.Tests.IxlaTo
         }
 
         [Fact]
-        public void RemovePrefixAppendsWholePaths()
+        public void RemovePrefixAppendsTheLastPathSegments()
         {
             using (Start())
             {
@@ -47,7 +47,7 @@ namespace DocumentAnnotator.Tests.IxlaTo
                 Assert.Equal(new Dictionary<string, string>
                 {
                     { "Topic", "" }, { "Region", "" }, { "Country", "" },
-                    { "/Topic", "/Sports/Football;" }, { "/Region/Country", "/Europe/France;" }
+                    { "/Topic", "Football {soccer};" }, { "/Region/Country", "France;" }
                 }, Fields(result));
             }
         }
