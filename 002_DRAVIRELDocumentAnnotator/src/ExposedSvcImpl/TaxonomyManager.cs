@@ -192,11 +192,13 @@ namespace DRAVIREL.DocumentAnnotator.ExposedSvcImpl
             {
                 GetTaxonomyFilePath(newName);
                 var tx = taxonomies[oldName];
+                // a name in use throws here, before the taxonomy leaves its old name
+                taxonomies.Add(newName, tx);
                 taxonomies.Remove(oldName);
                 tx.Name = newName;
-                taxonomies.Add(tx.Name, tx);
-                SaveTaxonomy(tx.Name);
+                // deleted first: where file names ignore case, a new name that differs only in case is the same file
                 File.Delete(GetTaxonomyFilePath(oldName));
+                SaveTaxonomy(tx.Name);
                 var props = configManager.GetTaxonomyProperties(oldName);
                 if (props != null)
                 {
@@ -297,7 +299,7 @@ namespace DRAVIREL.DocumentAnnotator.ExposedSvcImpl
             GetTaxonomyNamesResult res = null;
             WithReadLock(() =>
             {
-                var names = taxonomies.Select(p => p.Key);
+                var names = taxonomies.Select(p => p.Key).ToList();
                 res = new GetTaxonomyNamesResult
                 {
                     Success = true,

@@ -75,6 +75,7 @@ namespace DocumentAnnotator.Tests.Service
                 Assert.True(manager.CreateNew("Alpha", "me").Success);
                 Assert.True(manager.CreateNew("Beta", "me").Success);
                 Assert.True(manager.Rename("Beta", "Gamma").Success);
+                Assert.ThrowsAny<FaultException>(() => manager.Rename("Gamma", "Alpha"));
                 Assert.True(manager.BeginDelete("Alpha").Success);
                 Assert.False(manager.BeginDelete("Nope").Success);
                 Assert.ThrowsAny<FaultException>(() => manager.CreateNew("../Escaped", "me"));
