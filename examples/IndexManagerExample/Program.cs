@@ -25,7 +25,7 @@ namespace IndexManagerExample
 
         IKnownFSPaths IServiceLocatorImplementation.GetFsPaths() { return this; }
 
-        public string GetIdexesDirectory() { return Path.Combine(folder, "index"); }
+        public string GetIndexesDirectory() { return Path.Combine(folder, "index"); }
     }
 
     internal static class Program

@@ -39,7 +39,7 @@ namespace DocumentAnnotator.Tests
         public IQueryIndex GetIndexQueryService() { return null; }
         public ITaxonomyProfiler GetTaxonomyProfiler() { return null; }
         public IKnownFSPaths GetFsPaths() { return this; }
-        public string GetIdexesDirectory() { return Path.Combine(Dir, "index"); }
+        public string GetIndexesDirectory() { return Path.Combine(Dir, "index"); }
         public ITaxonomyNodeSuggestion GetSuggestionService() { return null; }
     }
 }

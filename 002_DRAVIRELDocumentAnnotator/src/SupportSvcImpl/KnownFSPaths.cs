@@ -9,7 +9,7 @@ namespace DRAVIREL.DocumentAnnotator.SupportSvcImpl
     class KnownFSPaths : IKnownFSPaths
     {
 
-        public string GetIdexesDirectory()
+        public string GetIndexesDirectory()
         {
             return Path.Combine(Utils.GetProgramDataDir(), "index");
         }

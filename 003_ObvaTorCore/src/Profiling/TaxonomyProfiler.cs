@@ -96,8 +96,6 @@ namespace ObvaTor.Core.Profiling
                     taxonomyAuthor.TaxonomyChangeHandler += OnTaxonomyChanged;
                 }
 
-                System.Diagnostics.Debug.Assert(true);
-
                 TimeSpan initializationTime = DateTime.Now - initializationStarted;
                 UpdateProfilingStatistics(
                     statistics =>
@@ -325,7 +323,7 @@ namespace ObvaTor.Core.Profiling
                     ret = searcher.Search(tokenizer);
                     if (totalCharsRead > MaxStoredFieldLength)
                     {
-                        startFragmentSb[999999] = '…';
+                        startFragmentSb[MaxStoredFieldLength - 1] = '…';
                     }
                     wtReader.Close();
                 }
@@ -344,7 +342,7 @@ namespace ObvaTor.Core.Profiling
                 doc = MapMetaData(doc, additionalMetaInfo);
                 foreach (Guid id in result)
                 {
-                    doc.Add(new Field("taxonomy_node_id", id.ToString(), Field.Store.YES, Field.Index.NOT_ANALYZED));
+                    doc.Add(new Field(Constants.ItemTaxNodeId, id.ToString(), Field.Store.YES, Field.Index.NOT_ANALYZED));
                 }
                 AddDocumentToIndex(doc);
             }
@@ -355,21 +353,21 @@ namespace ObvaTor.Core.Profiling
         {
             if (additionalMetaInfo != null)
             {
-                string _fieldName;
+                string fieldName;
                 Field.Index index;
                 foreach (string key in additionalMetaInfo.Keys)
                 {
-                    _fieldName = key;
+                    fieldName = key;
                     if (fieldMap.ContainsKey(key))
                     {
-                        _fieldName = fieldMap[key];
+                        fieldName = fieldMap[key];
                     }
                     foreach (string value in additionalMetaInfo[key])
                     {
                         if (key.ToLower() != BodyField.ToLower())
                         {
                             index = (key == BodyField) ? Field.Index.ANALYZED : Field.Index.NOT_ANALYZED;
-                            doc.Add(new Field(_fieldName, value, Field.Store.YES, index));
+                            doc.Add(new Field(fieldName, value, Field.Store.YES, index));
                         }
                     }
                 }
@@ -385,9 +383,9 @@ namespace ObvaTor.Core.Profiling
                 Term info = new Term(PrimaryKey, docUid.GetStringValue());
                 indexWriter.UpdateDocument(info, doc);
             }
-            else if (null != (docUid = doc.GetField("url")))
+            else if (null != (docUid = doc.GetField(Constants.ItemUrlField)))
             {
-                Term info = new Term("url", docUid.GetStringValue());
+                Term info = new Term(Constants.ItemUrlField, docUid.GetStringValue());
                 indexWriter.UpdateDocument(info, doc);
             }
             else
@@ -458,17 +456,17 @@ namespace ObvaTor.Core.Profiling
         {
             Trace.Message("TaxonomyProfiler.OnTaxonomyChanged: " + eventArgs.ChangeType);
             queryMapLock.WithWriteLock(() => {
-                UpdateableProspectiveSearcher<int> cs = searcher as UpdateableProspectiveSearcher<int>;
+                UpdateableProspectiveSearcher<int> updateableSearcher = searcher as UpdateableProspectiveSearcher<int>;
                 if (eventArgs.ChangeType != TermChangeType.Deleted && !string.IsNullOrEmpty(eventArgs.TermNode.Rule))
                 {
                     // the term-hash searcher drops a rule it cannot hold (wildcard, prefix, fuzzy, range and the like)
                     Query query = TryParseQuery(eventArgs.TermNode.Rule);
                     if (query != null && !SimpleQuery.TryCreateFromLuceneQuery(query).HasValue)
                     {
-                        cs = null;
+                        updateableSearcher = null;
                     }
                 }
-                if (cs != null)
+                if (updateableSearcher != null)
                 {
                     if (eventArgs.ChangeType == TermChangeType.Added ||
                         (eventArgs.ChangeType == TermChangeType.Edited && !queryList.Exists(q => q != null && q.Node.Id == eventArgs.TermId)))
@@ -481,7 +479,7 @@ namespace ObvaTor.Core.Profiling
                             if (newQuery != null)
                             {
                                 queryList.Add(new LuceneQuery { Node = eventArgs.TermNode, Query = newQuery });
-                                cs.AddRule(newQuery, queryList.Count - 1);
+                                updateableSearcher.AddRule(newQuery, queryList.Count - 1);
                             }
                         }
                     }
@@ -492,7 +490,7 @@ namespace ObvaTor.Core.Profiling
                             if (queryList[i] != null && queryList[i].Node.Id == eventArgs.TermId)
                             {
                                 // Instead, we'll just clear the corresponding query item rather than removing it
-                                cs.RemoveRule(queryList[i].Query, i);
+                                updateableSearcher.RemoveRule(queryList[i].Query, i);
                                 queryList[i] = null;
                                 break;
                             }
@@ -511,15 +509,14 @@ namespace ObvaTor.Core.Profiling
                                     if (newQuery == null)
                                     {
                                         // a rule that does not parse matches nothing, as after a rebuild
-                                        cs.RemoveRule(queryList[i].Query, i);
+                                        updateableSearcher.RemoveRule(queryList[i].Query, i);
                                         queryList[i] = null;
                                         break;
                                     }
-                                    // because luceneQueries is used in ProfileTextStream for lucene insertion, 
+                                    // because queryList is used in ProfileTextStream for lucene insertion,
                                     // the invalid item is replaced here with a valid one
-                                    LuceneQuery q = new LuceneQuery { Node = eventArgs.TermNode, Query = newQuery };
-                                    queryList[i] = q;
-                                    cs.UpdateRule(newQuery, i);
+                                    queryList[i] = new LuceneQuery { Node = eventArgs.TermNode, Query = newQuery };
+                                    updateableSearcher.UpdateRule(newQuery, i);
                                     break;
                                 }
                             }
@@ -578,9 +575,9 @@ namespace ObvaTor.Core.Profiling
                 return;
             }
             BooleanQuery bq = new BooleanQuery(true);
-            Term t = new Term("sharepoint_list_uid", listId.ToString());
+            Term t = new Term(Constants.ItemSharePointListUid, listId.ToString());
             bq.Add(new TermQuery(t), Occur.MUST);
-            Term t1 = new Term("sharepoint_item_id", documentId.ToString());
+            Term t1 = new Term(Constants.ItemSharePointIdField, documentId.ToString());
             bq.Add(new TermQuery(t1), Occur.MUST);
             indexWriter.DeleteDocuments(bq);
             indexWriter.Commit();

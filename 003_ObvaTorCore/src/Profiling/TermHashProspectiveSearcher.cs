@@ -7,7 +7,7 @@ namespace ObvaTor.Core.Profiling
     internal class TermHashProspectiveSearcher<TId> : UpdateableProspectiveSearcher<TId>
     {
         private const byte HasValueFlag = 0x01;
-        private const byte HashNextEntryFlag = 0x02;
+        private const byte HasNextEntryFlag = 0x02;
 
         private const int BitsInULong = 64;
         private const int ULongValuesPerRule = 2;
@@ -109,7 +109,7 @@ namespace ObvaTor.Core.Profiling
 
                     matchLength++;
 
-                    chain = (phraseEntry.Flags & HashNextEntryFlag) != 0;
+                    chain = (phraseEntry.Flags & HasNextEntryFlag) != 0;
                     if (!chain)
                         break;
                 }
@@ -226,9 +226,9 @@ namespace ObvaTor.Core.Profiling
             for (int i = 0; i < matchLen; i++, appenderPos++)
             {
                 // copy string contents into concatenated string buffer
-                int terms_i_L = terms[pos + i].Length;
-                terms[pos + i].CopyTo(0, concatResult, appenderPos, terms_i_L);
-                appenderPos += terms_i_L;
+                int termLength = terms[pos + i].Length;
+                terms[pos + i].CopyTo(0, concatResult, appenderPos, termLength);
+                appenderPos += termLength;
 
                 if (i < matchLen - 1) // insert spaces between
                     concatResult[appenderPos] = ' ';
@@ -339,10 +339,10 @@ namespace ObvaTor.Core.Profiling
         {
             queryList[queryIndex] = simpleQuery; // remember
 
-            var madatoryPhraseCount = simpleQuery.Key.MandatoryPhrases.Count;
+            var mandatoryPhraseCount = simpleQuery.Key.MandatoryPhrases.Count;
             var optionalPhraseCount = simpleQuery.Key.OptionalPhrases.Count;
             var disallowedPhraseCount = simpleQuery.Key.DisallowedPhrases.Count;
-            var totalPhraseCount = madatoryPhraseCount + optionalPhraseCount + disallowedPhraseCount;
+            var totalPhraseCount = mandatoryPhraseCount + optionalPhraseCount + disallowedPhraseCount;
             if (totalPhraseCount > MaxPhrasesInQuery)
             {
                 throw new ArgumentException(
@@ -350,7 +350,7 @@ namespace ObvaTor.Core.Profiling
                         totalPhraseCount, MaxPhrasesInQuery));
             }
 
-            mandatoryPhraseCounts[queryIndex] = (byte)madatoryPhraseCount;
+            mandatoryPhraseCounts[queryIndex] = (byte)mandatoryPhraseCount;
             optionalPhraseCounts[queryIndex] = (byte)optionalPhraseCount;
 
             // concatinate them in the right order: mandatory then optional then disallowed
@@ -372,7 +372,7 @@ namespace ObvaTor.Core.Profiling
                     DictionaryEntry phraseEntry;
                     if (!termTable.TryGetValue(searchStr, out phraseEntry))
                     {
-                        phraseEntry.Flags = (byte)((!endOfPhrase ? HashNextEntryFlag : 0x00) | (endOfPhrase ? HasValueFlag : 0x00));
+                        phraseEntry.Flags = (byte)((!endOfPhrase ? HasNextEntryFlag : 0x00) | (endOfPhrase ? HasValueFlag : 0x00));
                         if (endOfPhrase)
                         {
                             phraseEntry.RuleIndexes = new uint[] { queryIndex };
@@ -384,7 +384,7 @@ namespace ObvaTor.Core.Profiling
                     else
                     {
                         phraseEntry.Flags = (byte)(phraseEntry.Flags |
-                            (byte)((!endOfPhrase ? HashNextEntryFlag : 0x00) | (endOfPhrase ? HasValueFlag : 0x00)));
+                            (byte)((!endOfPhrase ? HasNextEntryFlag : 0x00) | (endOfPhrase ? HasValueFlag : 0x00)));
                         if (endOfPhrase)
                         {
                             phraseEntry.RuleIndexes = Add(phraseEntry.RuleIndexes, queryIndex);
@@ -478,7 +478,7 @@ namespace ObvaTor.Core.Profiling
             var valueIndex = index / BitsInULong;
             var value = bitmap[valueIndex];
             var extractMask = (LeftMostBitInULong >> (int)(index % BitsInULong));
-            return ((long)value & (long)extractMask) != 0;
+            return (value & extractMask) != 0;
         }
 
         private static uint GetULongBitMapLength(uint elementCount)

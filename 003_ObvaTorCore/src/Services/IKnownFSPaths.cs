@@ -5,6 +5,6 @@ namespace ObvaTor.Core.Services
 {
     public interface IKnownFSPaths
     {
-        string GetIdexesDirectory() ; 
+        string GetIndexesDirectory();
     }
 }

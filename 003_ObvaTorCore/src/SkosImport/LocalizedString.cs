@@ -6,7 +6,7 @@ namespace ObvaTor.Core.SkosImport
 {
     public class LocalizedString
     {
-        private const string DefaultLanguge = "en";
+        private const string DefaultLanguage = "en";
         private const string DefaultStringValue = "";
 
         private string _locale;
@@ -15,8 +15,8 @@ namespace ObvaTor.Core.SkosImport
         private string _value;
         public string Value { get { return _value; } set { _value = value; } }
 
-        public LocalizedString() : this(DefaultLanguge, DefaultStringValue) { }
-        public LocalizedString(string value) : this(DefaultLanguge, value) { }
+        public LocalizedString() : this(DefaultLanguage, DefaultStringValue) { }
+        public LocalizedString(string value) : this(DefaultLanguage, value) { }
 
         public LocalizedString(string locale, string value)
         {

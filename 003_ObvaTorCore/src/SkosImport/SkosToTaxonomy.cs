@@ -31,8 +31,7 @@ namespace ObvaTor.Core.SkosImport {
                 throw new ArgumentNullException("xmlDocument");
             }
 
-            Taxonomy taxonomy = Build(xmlDocument, defaultLanguage);
-            return taxonomy;
+            return Build(xmlDocument, defaultLanguage);
         }
         #endregion
 
@@ -53,8 +52,7 @@ namespace ObvaTor.Core.SkosImport {
                         concepts[concept.AboutRef] = concept;
                     }
                 }
-                foreach (XmlSkosConcept concept in concepts.Values) {
-                    XmlSkosConcept child = concept;
+                foreach (XmlSkosConcept child in concepts.Values) {
                     foreach (string parentConceptId in child.BroaderConceptIds) {
                         if (concepts.ContainsKey(parentConceptId)) {
                             XmlSkosConcept parent = concepts[parentConceptId];
@@ -104,8 +102,7 @@ namespace ObvaTor.Core.SkosImport {
                 }
             }
             HashSet<string> processedConcepts = new HashSet<string>();
-            foreach (XmlSkosConcept concept in concepts.Values) {
-                XmlSkosConcept child = concept;
+            foreach (XmlSkosConcept child in concepts.Values) {
                 bool isRoot = true;
 
                 foreach (string parentConceptId in child.BroaderConceptIds) {
@@ -117,7 +114,7 @@ namespace ObvaTor.Core.SkosImport {
 
                 if (isRoot) {
                     processedConcepts.Add(child.AboutRef);
-                    foreach (LocalizedString label in concept.PreferredLabels) {
+                    foreach (LocalizedString label in child.PreferredLabels) {
                         if (!string.Equals(defaultLanguage, label.Locale)) {
                             continue;
                         }

@@ -14,7 +14,7 @@ namespace ObvaTor.Core.SkosImport
     {
         private const string AttrNodePrefLabel = "skos:prefLabel";
         private const string AttrXmllang = "xml:lang";
-        private const string AttrNodeDisplayabelPrefLabel = "skos:displayablePrefLabel";
+        private const string AttrNodeDisplayablePrefLabel = "skos:displayablePrefLabel";
         private const string AttrNodeAlt = "skos:alt";
         private const string DefaultUnnamedConcept = "Unnamed Concept";
         private const string TagNameAltLabel = "skos:altLabel";
@@ -27,7 +27,7 @@ namespace ObvaTor.Core.SkosImport
         private const string TagNameSkosNarrower = "skos:narrower";
         private const string TagNameNotation = "skos:notation";
         private const string AttrRdfDataType = "rdf:datatype";
-        private const string DataTypeWindGuid = "http://www.wandinc.com/WANDGUID";
+        private const string DataTypeWandGuid = "http://www.wandinc.com/WANDGUID";
         private const string DefaultLanguageValue = "en";
 
         #region properties
@@ -84,7 +84,7 @@ namespace ObvaTor.Core.SkosImport
                 }
                 else
                 {
-                    XmlAttribute pdLabel = concept.GetAttributeNode(AttrNodeDisplayabelPrefLabel);
+                    XmlAttribute pdLabel = concept.GetAttributeNode(AttrNodeDisplayablePrefLabel);
                     if (pdLabel != null)
                     {
                         PreferredLabels.Add(new LocalizedString(lang, pdLabel.Value));
@@ -230,7 +230,7 @@ namespace ObvaTor.Core.SkosImport
                 XmlAttribute dataTypeAttr = notation.GetAttributeNode(AttrRdfDataType);
                 if (dataTypeAttr != null)
                 {
-                    if (dataTypeAttr.Value == DataTypeWindGuid)
+                    if (dataTypeAttr.Value == DataTypeWandGuid)
                     {
                         string id = notation.InnerText;
                         Guid uuid;

@@ -94,7 +94,7 @@ namespace ObvaTor.Core.Utils
             using (MemoryStream memStream = new MemoryStream(length))
             {
                 int count;
-                while ((count = stream.Read(buffer, 0, 1024)) > 0)
+                while ((count = stream.Read(buffer, 0, buffer.Length)) > 0)
                     memStream.Write(buffer, 0, count);
 
                 return memStream.ToArray();
@@ -167,7 +167,7 @@ namespace ObvaTor.Core.Utils
 
         public static string[] SplitMultiValString(string str)
         {
-            return str.Split(new[] { ";#" }, StringSplitOptions.RemoveEmptyEntries);
+            return str.Split(new[] { Constants.MultivalStringSeparator }, StringSplitOptions.RemoveEmptyEntries);
         }
 
         public static bool TryParseDateCI(string str, out DateTime result)

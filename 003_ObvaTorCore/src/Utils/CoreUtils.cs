@@ -37,13 +37,11 @@ namespace ObvaTor.Core.Utils
 
         internal static T GetUnsuccessfulSvcMethRes<T>(string errMsg) where T : IServiceMethodResult, new()
         {
-            var res = new T
+            return new T
             {
                 Success = false,
                 ErrorMessage = errMsg,
             };
-
-            return res;
         }
 
         public static EditNodeResult CatchEditNodeExceptions(Func<EditNodeResult> code)

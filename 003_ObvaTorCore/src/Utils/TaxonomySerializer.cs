@@ -82,8 +82,7 @@ namespace ObvaTor.Core.Utils
 
                             try
                             {
-                                System.Globalization.CultureInfo cultureInfo =
-                                    System.Globalization.CultureInfo.GetCultureInfoByIetfLanguageTag(suffix);
+                                System.Globalization.CultureInfo.GetCultureInfoByIetfLanguageTag(suffix);
                             }
                             catch (ArgumentException)
                             {

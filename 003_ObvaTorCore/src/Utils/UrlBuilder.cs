@@ -3,13 +3,13 @@ using System.Collections.Generic;
 
 namespace ObvaTor.Core.Utils {
     /// <summary>
-    /// URL Builder. Based on System.UriBuilder class, but uses a NameValueCollection to easier work with url querystrings  
+    /// URL Builder. Based on System.UriBuilder class, but uses a Dictionary to easier work with url querystrings  
     /// </summary>
     public class UrlBuilder : UriBuilder {
         private Dictionary<string, string> _queryString = null;
 
         /// <summary>
-        /// Returns a name-value collection of all query strings 
+        /// Returns a dictionary of all query strings 
         /// </summary>
         public Dictionary<string, string> QueryString {
             get {

@@ -12,7 +12,7 @@ namespace DocumentAnnotator.Tests.Core
         public void AddRenameActivateAndRemoveAreSavedAndMadeInTheFolders()
         {
             var locator = new TestLocator();
-            string indexes = locator.GetIdexesDirectory();
+            string indexes = locator.GetIndexesDirectory();
             IndexManager.InitDefaultIndex();
             var manager = new IndexManager();
 
@@ -47,7 +47,7 @@ namespace DocumentAnnotator.Tests.Core
             Assert.Throws<ArgumentException>(() => manager.AddIndex(".."));
             Assert.Equal(new[] { "Default" }, manager.GetIndexNames());
             Assert.Equal("Default", manager.GetActiveIndex());
-            Assert.True(Directory.Exists(Path.Combine(locator.GetIdexesDirectory(), "Default")));
+            Assert.True(Directory.Exists(Path.Combine(locator.GetIndexesDirectory(), "Default")));
 
             manager.AddIndex("News");
             manager.RemoveIndex("NEWS");

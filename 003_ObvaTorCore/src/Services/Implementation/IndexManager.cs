@@ -33,13 +33,12 @@ namespace ObvaTor.Core.Services.Implementation
         public static void InitDefaultIndex()
         {
             IConfigManager configManager = ServiceLocator.GetConfigManager();
-            IndexManagerConfig cfg = GetConfig(configManager);
-            if (cfg == null)
+            IndexManagerConfig config = GetConfig(configManager);
+            if (config == null)
             {
-                cfg = new IndexManagerConfig { Indexes = new List<string>() };
+                config = new IndexManagerConfig { Indexes = new List<string>() };
             }
 
-            IndexManagerConfig config = cfg;
             string actIndex = null;
             if (!string.IsNullOrEmpty(config.ActiveIndex))
             {
@@ -55,12 +54,12 @@ namespace ObvaTor.Core.Services.Implementation
 
             if (string.IsNullOrEmpty(actIndex))
             {
-                if (!OneOf("Default", config.Indexes))
+                if (!OneOf(Constants.DefaultIndex, config.Indexes))
                 {
-                    config.Indexes.Add("Default");
+                    config.Indexes.Add(Constants.DefaultIndex);
                 }
 
-                actIndex = config.ActiveIndex = "Default";
+                actIndex = config.ActiveIndex = Constants.DefaultIndex;
             }
 
             string actIndexDir = Path.Combine(GetIndexesDir(), actIndex);
@@ -258,7 +257,7 @@ namespace ObvaTor.Core.Services.Implementation
         private static string GetIndexesDir()
         {
             IKnownFSPaths knownFSPaths = ServiceLocator.GetFsPaths();
-            return knownFSPaths.GetIdexesDirectory();
+            return knownFSPaths.GetIndexesDirectory();
         }
 
         #endregion

@@ -129,19 +129,19 @@ namespace ObvaTor.Core.Services.Implementation
             ret.Properties = new List<KeyValuePair<string, string>>(properties.OrderBy(x => x.Key));
 
 
-            // Find all taxonomies where the page's cathegories exist:
+            // Find all taxonomies where the page's categories exist:
 
-            var cathegories = GetDocumentCathegories(document);
+            var categories = GetDocumentCategories(document);
 
-            if (cathegories != null)
+            if (categories != null)
             {
-                ret.MatchedTerms = cathegories;
+                ret.MatchedTerms = categories;
 
                 ITaxonomyManager taxonomyManager = ServiceLocator.GetTaxonomyManager();
 
                 TaxonomyManager.ReturnPartialTaxonomiesMessage taxonomyResult = 
                     taxonomyManager.GetPartialTaxonomiesByTermIds(
-                        new GetPartialTaxonomiesMessage{TermIds = cathegories});
+                        new GetPartialTaxonomiesMessage{TermIds = categories});
 
                 ret.PartialTaxonomies = taxonomyResult.PartialTaxonomies;
                 ret.PartialTaxonomiesTermCount = taxonomyResult.TermCount;
@@ -284,10 +284,10 @@ namespace ObvaTor.Core.Services.Implementation
                                                         : taxHits.OrderByDescending(keySelector).ToList());
         }
 
-        private static IEnumerable<Guid> GetDocumentCathegories(Document doc)
+        private static IEnumerable<Guid> GetDocumentCategories(Document doc)
         {
-            IIndexableField[] cathegories = doc.GetFields("taxonomy_node_id");
-            return cathegories == null ? null : new List<Guid>(cathegories.Select(f => new Guid(f.GetStringValue())));
+            IIndexableField[] categories = doc.GetFields(Constants.ItemTaxNodeId);
+            return categories == null ? null : new List<Guid>(categories.Select(f => new Guid(f.GetStringValue())));
         }
 
         private Directory OpenIndexDirectory()
@@ -296,9 +296,9 @@ namespace ObvaTor.Core.Services.Implementation
             // then the index directory does not exist, so we have to 
             // return empty result set
 
-            string indexId = indexManager.GetIndexDirectory(indexManager.GetActiveIndex());
+            string indexPath = indexManager.GetIndexDirectory(indexManager.GetActiveIndex());
 
-            DirectoryInfo indexDir = new DirectoryInfo(indexId);
+            DirectoryInfo indexDir = new DirectoryInfo(indexPath);
 
             if (!indexDir.Exists || indexDir.GetFiles().Length == 0)
             {
