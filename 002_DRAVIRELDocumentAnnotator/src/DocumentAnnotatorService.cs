@@ -38,10 +38,10 @@ namespace DRAVIREL.DocumentAnnotator
         ITaxonomyAuthoringService authoringService;
         IQueryIndex queryService;
         ITaxonomyManager taxonomyManager;
-        ITaxonomyNodeSuggestion suggesionService;
+        ITaxonomyNodeSuggestion suggestionService;
         TServer thriftServer;
         Thread thriftThread;
-        TweetScorer twitScorer;
+        TweetScorer tweetScorer;
         System.ComponentModel.IContainer components = null;
 
         public DocumentAnnotatorService()
@@ -64,7 +64,7 @@ namespace DRAVIREL.DocumentAnnotator
                 authoringService = ServiceLocator.GetTaxonomyAuthoringService();
                 queryService = ServiceLocator.GetIndexQueryService();
                 taxonomyManager = ServiceLocator.GetTaxonomyManager();
-                suggesionService = ServiceLocator.GetSuggestionService();
+                suggestionService = ServiceLocator.GetSuggestionService();
                 serviceHost = new ServiceHost(this);
                 serviceHost.Open();
 
@@ -78,15 +78,15 @@ namespace DRAVIREL.DocumentAnnotator
                 var port = settings.ThriftPort;
                 if (port > 0)
                 {
-                    var serverSocket = new TServerSocketTransport(settings.ThriftPort, new TConfiguration(), 10 * 1000);
+                    var serverSocket = new TServerSocketTransport(port, new TConfiguration(), 10 * 1000);
                     var protocolFactory = new TBinaryProtocol.Factory();
                     thriftServer = new TSimpleAsyncServer(processor, serverSocket, protocolFactory, protocolFactory, NullLoggerFactory.Instance);
-                    var args2 = new ThriftThreadParams { Server = thriftServer};
+                    var threadParams = new ThriftThreadParams { Server = thriftServer};
                     thriftThread = new Thread(ThriftServerThreadProc);
-                    thriftThread.Start(args2);
+                    thriftThread.Start(threadParams);
                 }
 
-                twitScorer = new TweetScorer();
+                tweetScorer = new TweetScorer();
             });
             Trace.TraceInformation("Exiting DocumentAnnotatorService.OnStart");
         }
@@ -96,7 +96,7 @@ namespace DRAVIREL.DocumentAnnotator
             Trace.TraceInformation("Entered DocumentAnnotatorService.OnStop");
             Utils.LogExceptions(() =>
             {
-                twitScorer = null;
+                tweetScorer = null;
                 if (thriftServer != null)
                 {
                     thriftServer.Stop();
@@ -368,7 +368,7 @@ namespace DRAVIREL.DocumentAnnotator
         public System.Collections.Generic.List<TaxonomyNodeSuggestionItem> GetSuggestion(string matchBy, string taxonomyName, int limit)
         {
             System.Collections.Generic.List<TaxonomyNodeSuggestionItem> res = null;
-            Utils.LogExceptions(() => res = suggesionService.GetSuggestion(matchBy, taxonomyName, limit));
+            Utils.LogExceptions(() => res = suggestionService.GetSuggestion(matchBy, taxonomyName, limit));
             return res;
         }
 
@@ -379,7 +379,7 @@ namespace DRAVIREL.DocumentAnnotator
         public float Score(string text)
         {
             float res = float.NaN;
-            Utils.LogExceptions(() => res = twitScorer.Score(text));
+            Utils.LogExceptions(() => res = tweetScorer.Score(text));
             return res;
         }
 

@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
+using ObvaTor.Core;
 using ObvaTor.Core.Composition;
 using ObvaTor.Core.Model;
 using ObvaTor.Core.Profiling;
@@ -109,18 +110,18 @@ namespace DRAVIREL.DocumentAnnotator
             Trace.Message("Entered Profiler.ProfileText()");
 
             var utf8Bytes = CommonUtils.StringToUtf8Bytes(document);
-            var nodeIdToConfidence = ProfileBinary(utf8Bytes, "text/plain", addMetaInfo);
+            var taxonomyNodePaths = ProfileBinary(utf8Bytes, "text/plain", addMetaInfo);
 
-            Trace.Message("{0} items in result", nodeIdToConfidence.Count);
+            Trace.Message("{0} items in result", taxonomyNodePaths.Count);
 
             if (addBody)
             {
 
-                nodeIdToConfidence[BodyFieldName()] = new StringList {document};
+                taxonomyNodePaths[BodyFieldName()] = new StringList {document};
             }
             if (passThrough)
             {
-                foreach (var kvp in nodeIdToConfidence)
+                foreach (var kvp in taxonomyNodePaths)
                 {
                     addMetaInfo[kvp.Key] = kvp.Value;
                 }
@@ -129,7 +130,7 @@ namespace DRAVIREL.DocumentAnnotator
                 return addMetaInfo;
             }
             Trace.Message("Exiting Profiler.ProfileText()");
-            return nodeIdToConfidence;
+            return taxonomyNodePaths;
         }
 
         public MetaDictionary ProfileBinary(byte[] body, string contentType, MetaDictionary addMetaInfo)
@@ -176,20 +177,20 @@ namespace DRAVIREL.DocumentAnnotator
         }
         private MetaDictionary MetadataDictionaryFromNodeIds(IEnumerable<Guid> nodeIds)
         {
-            var nodeNameToConfidence = new MetaDictionary();
+            var taxonomyNodePaths = new MetaDictionary();
             lock (nodePathMap)
             foreach (var nodeId in nodeIds)
             {
                 var taxonomy = nodeToTaxMap[nodeId];
                 StringList nodePaths;
-                if (!nodeNameToConfidence.TryGetValue(taxonomy.Name, out nodePaths))
+                if (!taxonomyNodePaths.TryGetValue(taxonomy.Name, out nodePaths))
                 {
                     nodePaths = new StringList();
-                    nodeNameToConfidence.Add(taxonomy.Name, nodePaths);
+                    taxonomyNodePaths.Add(taxonomy.Name, nodePaths);
                 }
                 nodePaths.Add(nodePathMap[nodeId]);
             }
-            return nodeNameToConfidence;
+            return taxonomyNodePaths;
         }
         public StringDictionary ExtractText(byte[] body, string contentType)
         {
@@ -202,7 +203,7 @@ namespace DRAVIREL.DocumentAnnotator
 
         public string BodyFieldName()
         {
-            return "body";
+            return Constants.ItemBodyField;
         }
 
         #endregion

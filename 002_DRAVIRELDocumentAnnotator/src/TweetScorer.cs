@@ -27,17 +27,17 @@ namespace DRAVIREL.DocumentAnnotator
 
         public TweetScorer()
         {
-            var m = ServiceLocator.GetTaxonomyManager();
-            var ti = m.GetTaxonomyInfo("Sentiment");
-            if      ( ti == null || ! ti.Success )  return;
-            var catWeights = LoadCathegoryWeights();
-            var ta = ServiceLocator.GetTaxonomyAuthoringService();
-            if (ta == null)
+            var taxonomyManager = ServiceLocator.GetTaxonomyManager();
+            var taxonomyInfo = taxonomyManager.GetTaxonomyInfo("Sentiment");
+            if (taxonomyInfo == null || !taxonomyInfo.Success) return;
+            var categoryWeights = LoadCategoryWeights();
+            var authoringService = ServiceLocator.GetTaxonomyAuthoringService();
+            if (authoringService == null)
             {
                 Trace.TraceError("Cannot find taxonomy authoring service");
                 return;
             }
-            var nodesResult = ta.GetNodes(ti.TaxonomyInfo.Id, ti.TaxonomyInfo.Name);
+            var nodesResult = authoringService.GetNodes(taxonomyInfo.TaxonomyInfo.Id, taxonomyInfo.TaxonomyInfo.Name);
             if (!nodesResult.Success)
             {
                 Trace.TraceError("GetNodes() returned error: " + nodesResult.ErrorMessage);
@@ -50,10 +50,10 @@ namespace DRAVIREL.DocumentAnnotator
             foreach (var node in nodes)
             {
                 Trace.TraceInformation("Category node {0}", node.Name);
-                double catWeight;
-                if (!catWeights.TryGetValue(node.Id, out catWeight)) 
+                double categoryWeight;
+                if (!categoryWeights.TryGetValue(node.Id, out categoryWeight)) 
                     Trace.TraceInformation("Weight not specified for node {0}", node.Id);
-                CollectNodesAndWeights(ta, "Sentiment", nodeMap, weightMap, node, catWeight);
+                CollectNodesAndWeights(authoringService, "Sentiment", nodeMap, weightMap, node, categoryWeight);
             }
             Debug.Assert(nodeMap.Count == weightMap.Count);
             var weights = new List<double>(nodeMap.Count);
@@ -80,16 +80,16 @@ namespace DRAVIREL.DocumentAnnotator
             TokenStream tokenStream = LuceneFactory.CreateTokenizer(new StringReader(text));
             var matchedNodeIndices = searcher.Search(tokenStream);
             var sum = matchedNodeIndices.Sum(matchedNodeIndex => nodeWeights[matchedNodeIndex]);
-            return (float) (Math.Abs(sum) <= 1 ? sum : Math.Sign(sum) * 1);
+            return (float) (Math.Abs(sum) <= 1 ? sum : Math.Sign(sum));
         }
 
         #region non-public static methods
 
-        private static Dictionary<Guid, double> LoadCathegoryWeights()
+        private static Dictionary<Guid, double> LoadCategoryWeights()
         {
-            string scorTagsPath = Path.Combine(Utils.GetInstallDir(), "data\\scoreweights.txt");
-            var catWeights = new Dictionary<Guid, double>();
-            using (var sr = new StreamReader(scorTagsPath))
+            string scoreWeightsPath = Path.Combine(Utils.GetInstallDir(), "data\\scoreweights.txt");
+            var categoryWeights = new Dictionary<Guid, double>();
+            using (var sr = new StreamReader(scoreWeightsPath))
             {
                 var provider = CultureInfo.InvariantCulture;
                 string line;
@@ -102,10 +102,10 @@ namespace DRAVIREL.DocumentAnnotator
                     if (parts.Length != 2) throw new InvalidOperationException("Invalid entry: " + lineWithoutComment);
                     var guid = new Guid(parts[0]);
                     var weight = double.Parse(parts[1], provider);
-                    catWeights.Add(guid, weight);
+                    categoryWeights.Add(guid, weight);
                 }
             }
-            return catWeights;
+            return categoryWeights;
         }
 
         private static void CollectNodesAndWeights(ITaxonomyAuthoringService authoringService, string taxonomyName,

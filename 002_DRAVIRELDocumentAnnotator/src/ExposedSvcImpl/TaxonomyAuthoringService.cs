@@ -75,7 +75,7 @@ namespace DRAVIREL.DocumentAnnotator.ExposedSvcImpl
         }
         #endregion
 
-        #region copy note
+        #region copy node
         public EditNodeResult CopyNode(Guid nodeId, Guid targetId, string taxonomyName)
         {
             var editor = taxonomyManager.CreateEditor(taxonomyName);

@@ -506,9 +506,9 @@ namespace DRAVIREL.DocumentAnnotator.ExposedSvcImpl
             foreach (var fname in Directory.GetFiles(dir))
             {
                 Trace.TraceInformation("Loading file " + fname);
-                var fc = TaxonomySerializer.Load(fname);
-                if (!fc.Licenced)
-                    yield return fc.Taxonomy;
+                var fileContent = TaxonomySerializer.Load(fname);
+                if (!fileContent.Licenced)
+                    yield return fileContent.Taxonomy;
             }
         }
 
@@ -517,7 +517,7 @@ namespace DRAVIREL.DocumentAnnotator.ExposedSvcImpl
             Trace.TraceInformation("TaxonomyManager.OnTaxonomyChanged ChangeType={0}", eventArgs.ChangeType);
             WithReadLock(() =>
                 {
-                    // the taxonony has been modified
+                    // the taxonomy has been modified
                     SaveTaxonomy(eventArgs.TaxonomyName);
                 });
         }
