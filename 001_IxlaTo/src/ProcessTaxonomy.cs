@@ -52,12 +52,12 @@ metadataresults[fields[i]] = "";
 }
 else
 {
-string[] tmp = fields[i].Split('/');
-for (int k = 0; k <= tmp.GetUpperBound(0); k++)
+string[] fieldParts = fields[i].Split('/');
+for (int k = 0; k <= fieldParts.GetUpperBound(0); k++)
 {
-if ((tmp[k]).Trim() != "" && (tmp[k]).ToUpper() != "IGNORE")
+if (fieldParts[k].Trim() != "" && fieldParts[k].ToUpper() != "IGNORE")
 {
-metadataresults[tmp[k]] = "";
+metadataresults[fieldParts[k]] = "";
 }
 }
 }
@@ -87,31 +87,30 @@ taxoffset = i;
 }
 if (taxoffset != -1)
 {
-foreach (string y in entry.Value)
+foreach (string value in entry.Value)
 {
-string z = y;
-if (removePrefix == true)
+if (removePrefix)
 {
 metadataresults[fields[taxoffset]] =
-Convert.ToString(metadataresults[fields[taxoffset]]) + z.Substring(z.LastIndexOf('/') + 1) + ";";
+Convert.ToString(metadataresults[fields[taxoffset]]) + value.Substring(value.LastIndexOf('/') + 1) + ";";
 }
 else
 {
 string[] fieldelements = fields[taxoffset].Split('/');
-string[] tmp = z.Split('/');
+string[] valueParts = value.Split('/');
 // Each part of the value goes to the field segment at the same position. For example, field
 // "Region/Country" with value "Europe/France" adds "Europe;" to Region and "France;" to Country.
 // Value parts beyond the field's depth are dropped.
 for (int k = 0; k <= fieldelements.GetUpperBound(0); k++)
 {
-if (fieldelements[k].Trim() != "" && (fieldelements[k]).ToUpper() != "IGNORE")
+if (fieldelements[k].Trim() != "" && fieldelements[k].ToUpper() != "IGNORE")
 {
-if (tmp.GetUpperBound(0) >= k)
+if (valueParts.GetUpperBound(0) >= k)
 {
-if (tmp[k] != "")
+if (valueParts[k] != "")
 {
 metadataresults[fieldelements[k]] =
-Convert.ToString(metadataresults[fieldelements[k]]) + tmp[k] + ";";
+Convert.ToString(metadataresults[fieldelements[k]]) + valueParts[k] + ";";
 }
 }
 }
@@ -134,7 +133,7 @@ return returnval;
 catch (Exception ex)
 {
 // Any failure returns the error text, plus the full inner exception, in place of a result.
-return ex.Message.ToString() + (ex.InnerException != null ? ex.InnerException.ToString() : "");
+return ex.Message + (ex.InnerException != null ? ex.InnerException.ToString() : "");
 }
 }
 static void Trace(string message, params object[] args)
