@@ -26,9 +26,7 @@ namespace ObvaTor.Core.Profiling
 {
     [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single,
         ConcurrencyMode = ConcurrencyMode.Multiple)]
-#pragma warning disable 618
     public class TaxonomyProfiler : ITaxonomyProfiler, IDisposable
-#pragma warning restore 618
     {
         private const int MaxStoredFieldLength = 1000000;
         private const string PrimaryKey = "uid";

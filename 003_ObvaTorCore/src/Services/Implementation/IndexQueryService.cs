@@ -80,7 +80,7 @@ namespace ObvaTor.Core.Services.Implementation
                 return ret;
             }
 
-            ScoreDoc scoreDoc = SearchByFieldValue("uid", docId);
+            ScoreDoc scoreDoc = SearchByFieldValue(Constants.ItemUidField, docId);
             if (scoreDoc == null)
             {
                 return ret;
@@ -105,22 +105,22 @@ namespace ObvaTor.Core.Services.Implementation
             
 
             ret.Rank = -1;
-            string body = GetValue(document, "body");
+            string body = GetValue(document, Constants.ItemBodyField);
             // WebUtility: under Mono, System.Web's HttpUtility switches the process to the web configuration
             ret.Text = Highlight(WebUtility.HtmlEncode(body), query);
-            ret.Title = GetValue(document, "title");
-            ret.Url = GetValue(document, "url");
+            ret.Title = GetValue(document, Constants.ItemTitleField);
+            ret.Url = GetValue(document, Constants.ItemUrlField);
 
             // add custom properties
 
             var properties = new List<KeyValuePair<string, string>>(); 
             foreach (IIndexableField f in document.Fields)
             {
-                if (f.Name == "body" ||
-                    f.Name == "taxonomy_node_id" ||
-                    f.Name == "uid" ||
-                    f.Name == "url" ||
-                    f.Name == "title")
+                if (f.Name == Constants.ItemBodyField ||
+                    f.Name == Constants.ItemTaxNodeId ||
+                    f.Name == Constants.ItemUidField ||
+                    f.Name == Constants.ItemUrlField ||
+                    f.Name == Constants.ItemTitleField)
                 {
                     continue;
                 }
@@ -216,9 +216,9 @@ namespace ObvaTor.Core.Services.Implementation
                 foreach (ScoreDoc hit in hits.ScoreDocs)
                 {
                     Document doc = reader.Document(hit.Doc);
-                    result.Add(new TaxHit { DocId = GetValue(doc, "uid"),
-                                            Url = GetValue(doc, "url"), 
-                                            Title = GetValue(doc, "title"),
+                    result.Add(new TaxHit { DocId = GetValue(doc, Constants.ItemUidField),
+                                            Url = GetValue(doc, Constants.ItemUrlField), 
+                                            Title = GetValue(doc, Constants.ItemTitleField),
                                             Rank = rank++ });
                 }
                 return result;
@@ -319,7 +319,7 @@ namespace ObvaTor.Core.Services.Implementation
             var highlighter = new global::Lucene.Net.Search.Highlight.Highlighter(luceneQueryScorer);
             highlighter.TextFragmenter = new global::Lucene.Net.Search.Highlight.NullFragmenter();
 
-            return highlighter.GetBestFragment(analyzer, "body", text);
+            return highlighter.GetBestFragment(analyzer, Constants.ItemBodyField, text);
         }
 
         // support methods:
